@@ -1,0 +1,53 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts on an empty scene, as the host would load one.</summary>
+public abstract class Scene : IDisposable {
+	protected Scene() {
+		Host.Clear();
+		Host.trace = null;
+		MSenceManager._isPlaySound = true;
+	}
+
+	public void Dispose() { Host.Clear(); }
+
+	protected static T Make<T>(string name = "obj", Transform parent = null) where T : Component {
+		GameObject go = new GameObject(name);
+		if (parent != null) {
+			go.transform.SetParent(parent);
+		}
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	protected static MDelayAction Delay(float time, string name = "delay") {
+		MDelayAction delay = Make<MDelayAction>(name);
+		delay._duringTime = time;
+		return delay;
+	}
+
+	/// <summary>A board with short open and close actions.</summary>
+	protected static T Board<T>(string name = "board") where T : MBoard {
+		T board = Make<T>(name);
+		board._openAction = Delay(0.1f, name + " open");
+		board._closeAction = Delay(0.1f, name + " close");
+		return board;
+	}
+
+	/// <summary>The main camera with a scene manager left disabled, so that its scene doesn't
+	/// start, and the book board (one spot) that its setSceneEnable checks.</summary>
+	protected static MSceneLoadding1 Manager() {
+		MSceneLoadding1 manager = Make<Camera>("Main Camera").gameObject.AddComponent<MSceneLoadding1>();
+		manager.enabled = false;
+		manager._audioPlayer = manager.gameObject.AddComponent<AudioSource>();
+		manager._audioUIPLayer = manager.gameObject.AddComponent<AudioSource>();
+		manager._bookBoard = Board<MBookBoard>("book");
+		manager._bookBoard._masks = new[] { Make<Transform>("mask") };
+		manager._bookBoard._rightLogos = new[] { Make<Transform>("tick") };
+		manager._bookBoard._openBtn = Make<Button>("book button");
+		return manager;
+	}
+}
