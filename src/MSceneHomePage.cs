@@ -69,9 +69,7 @@ public class MSceneHomePage : MSenceManager
         {
             _delay._overCallFunc = null;
             _delay.stopAction();
-            // Subscription is added on OnAdsShowHandler, but this line removes from
-            // OnAdsLoadedHandler.
-            PluginManager.Instance.OnAdsLoadedHandler -= OnAdsShowHandler;
+            PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
         }
     }
     protected override void init()

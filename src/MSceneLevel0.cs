@@ -26,7 +26,7 @@ public class MSceneLevel0 : MSenceManager {
             // second time.
             PluginManager.Instance.OnAdsFailedHandler -= OnAdsOverHandler;
             PluginManager.Instance.OnAdsRemoveHandler -= OnAdsOverHandler;
-            PluginManager.Instance.OnAdsShowHandler += OnAdsShowHandler;
+            PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
 
             // Board 0 is opened through a zero-length MDelayAction, so it happens in the action's
             // own run rather than inside the ad event callback.
@@ -56,7 +56,7 @@ public class MSceneLevel0 : MSenceManager {
 			_delay._overCallFunc = null;
 			_delay.stopAction();
 
-			PluginManager.Instance.OnAdsLoadedHandler -= OnAdsShowHandler;
+			PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
 		}
 	}
 

@@ -61,7 +61,7 @@ public class MSceneLevel3 : MSenceManager
             _delay._overCallFunc = null;
             _delay.stopAction();
 
-            PluginManager.Instance.OnAdsLoadedHandler -= new System.Action<AdType>(OnAdsShowHandler);
+            PluginManager.Instance.OnAdsShowHandler -= new System.Action<AdType>(OnAdsShowHandler);
         }
     }
     protected override void init()
