@@ -88,10 +88,10 @@ public class MTouchUnLock : Button {
                 _touchUnlock = null;
             }
         }
-        // The scene and audio are restored only when sound is enabled. The volumes are fixed at
-        // 0.5 for play-on-awake sources and 1 for all others.
+        // The scene is always given back; the audio only when sound is enabled. The volumes are
+        // fixed at 0.5 for play-on-awake sources and 1 for all others.
+        Camera.main.GetComponent<MSenceManager>().setSceneEnable();
         if (MSenceManager._isPlaySound) {
-            Camera.main.GetComponent<MSenceManager>().setSceneEnable();
             AudioSource[] audioSource = Camera.main.GetComponentsInChildren<AudioSource>();
             for (int j = 0; j < audioSource.Length; j++) {
                 if (audioSource[j].playOnAwake) {

@@ -1,6 +1,7 @@
 // Stand-in for the ad, billing and platform SDK: no ad ever loads or shows, a rewarded ad answers
-// at once that it was skipped, a purchase fails (unpaid) and a restore finds nothing. The handlers
-// are public delegate members, so a test can answer as the SDK would.
+// at once that it was skipped, a purchase fails (unpaid) and a restore finds nothing, answered on
+// the next frame as the store answers later. The handlers are public delegate members, so a test
+// can answer as the SDK would.
 using System;
 using UnityEngine;
 
@@ -44,14 +45,18 @@ public class PluginManager {
 
 	public class IapPlugin {
 		public void PurchaseById(string id) {
-			if (Instance.OnPurchaseFailedEvent != null) {
-				Instance.OnPurchaseFailedEvent(id);
-			}
+			Host.answerLater(() => {
+				if (Instance.OnPurchaseFailedEvent != null) {
+					Instance.OnPurchaseFailedEvent(id);
+				}
+			});
 		}
 		public void RestoreAllPurchases() {
-			if (Instance.OnNoRestoreEvent != null) {
-				Instance.OnNoRestoreEvent();
-			}
+			Host.answerLater(() => {
+				if (Instance.OnNoRestoreEvent != null) {
+					Instance.OnNoRestoreEvent();
+				}
+			});
 		}
 	}
 }

@@ -14,6 +14,7 @@ namespace UnityEngine {
 		internal static List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 		static List<Object> _dying = new List<Object>();
 		static List<Routine> _routines = new List<Routine>();
+		static List<Action> _answers = new List<Action>();
 		internal static List<AsyncOperation> _loads = new List<AsyncOperation>();
 		internal static HashSet<KeyCode> _keys = new HashSet<KeyCode>();
 		static GameObject _pressed;
@@ -37,6 +38,11 @@ namespace UnityEngine {
 			_frame++;
 			Time.deltaTime = dt;
 			Time.time += dt;
+			Action[] answers = _answers.ToArray();
+			_answers.Clear();
+			foreach (Action answer in answers) {
+				answer();
+			}
 			for (int i = 0; i < _behaviours.Count; i++) {
 				MonoBehaviour b = _behaviours[i];
 				if (!b._started && b.isActiveAndEnabled) {
@@ -85,6 +91,7 @@ namespace UnityEngine {
 			_behaviours.Clear();
 			_dying.Clear();
 			_routines.Clear();
+			_answers.Clear();
 			_loads.Clear();
 			_keys.Clear();
 			_pressed = null;
@@ -116,6 +123,9 @@ namespace UnityEngine {
 				}
 			}
 		}
+
+		/// <summary>A native plugin's answer: it reaches the game at the start of the next frame.</summary>
+		internal static void answerLater(Action answer) { _answers.Add(answer); }
 
 		internal static void destroy(Object obj) {
 			if (obj != null && !_dying.Contains(obj)) {
