@@ -25,6 +25,7 @@ public class MDragAreaForAction : MDragRorAreaObj {
 	}
 	private void fixedCallfunc(){
 		// The target action runs alongside the release spring-back rather than after it.
-		doReleaseAction ()._sameTimeAction = _targetAction;
+		doReleaseAction ();
+		_targetAction.runAction ();
 	}
 }
