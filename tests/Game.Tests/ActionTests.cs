@@ -192,7 +192,7 @@ public class ActionTests : Scene {
 
 	[Fact]
 	public void A7_ShakeJittersWhileItRuns() {
-		Make<Camera>("Main Camera").gameObject.AddComponent<MSceneLoadding1>()._audioPlayer = Make<AudioSource>();
+		Manager();
 		MShakeAction shake = Act<MShakeAction>();
 		shake._disPosition = new Vector2(1, 0);
 		shake.runAction();
@@ -247,8 +247,7 @@ public class ActionTests : Scene {
 
 	[Fact]
 	public void A12_ChainingPauseAndUISound() {
-		MSceneLoadding1 manager = Make<Camera>("Main Camera").gameObject.AddComponent<MSceneLoadding1>();
-		manager._audioUIPLayer = Make<AudioSource>();
+		MSceneLoadding1 manager = Manager();
 		MDelayAction first = Delay(1);
 		MDelayAction same = Delay(5);
 		first._sameTimeAction = same;

@@ -9,7 +9,7 @@ using Xunit;
 public abstract class Scene : IDisposable {
 	protected Scene() {
 		Host.Clear();
-		Host.trace = null;
+		Host.trace = text => Assert.False(text.StartsWith("Exception"), text);
 		MSenceManager._isPlaySound = true;
 	}
 
