@@ -255,6 +255,7 @@ public class MSceneLevel0 : MSenceManager {
         };
 
         _drags[5]._pointerUpCallFunc = drag5ReleaseCallFunc;
+        initBrowTool();
 
         // UIActions 21 to 23 move objects 8 to 10 under _objs[5] as they start.
         _UIActions[21]._startCallFunc = () =>
@@ -578,8 +579,8 @@ public class MSceneLevel0 : MSenceManager {
                         _spineAnims[3].state.SetAnimation(0, "lv1standbymode", true);
                         _spineAnims[3].timeScale = 1;
 
-                        _boards[3].closeBoard();
                         _boards[3].setSuccessed();
+                        _boards[3].closeBoard();
 
                         _audioPlayer.PlayOneShot(_sounds[6]);
                     };
