@@ -18,7 +18,6 @@ namespace Spine {
 	public class Event { }
 
 	public class BoneData {
-		public string name;
 		public float x, y, rotation, scaleX = 1, scaleY = 1, shearX, shearY;
 	}
 

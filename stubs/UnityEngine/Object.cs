@@ -117,7 +117,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy {
 			get { return _activeSelf && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy); }
@@ -203,7 +202,6 @@ namespace UnityEngine {
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 	}
 
 	public class Behaviour : Component {
