@@ -146,35 +146,27 @@ public class DragTestsA : Scene {
 
 	[Fact]
 	public void C5_DragChangeSpriteMultiLoadsNextPicture() {
-		string dir = Path.Combine(Path.GetTempPath(), "drag-c5-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
-		File.WriteAllBytes(Path.Combine(dir, "p1.png"), png);
-		File.WriteAllBytes(Path.Combine(dir, "p2.png"), png);
-		Info._streamPath = dir + "/";
-		try {
-			MDragChangeSpriteMulti tool = Tool<MDragChangeSpriteMulti>();
-			tool._target = At(100);
-			tool._targetSize = new Vector2(20, 20);
-			tool._render = Make<SpriteRenderer>("picture");
-			tool._picPaths = new[] { "p1.png", "p2.png" };
-			Host.Frame(0.1f);
-			Press(tool);
-			Host.Drag(V(100));
-			Host.Frame(0.1f);
-			Assert.Equal("p1", tool._render.sprite.name);
-			Assert.Equal(1, tool._render.sprite.texture.width);
-			Host.Drag(V(100));
-			Host.Frame(0.1f);
-			Assert.Equal("p1", tool._render.sprite.name);
-			Host.Run(1);
-			Host.Drag(V(100));
-			Host.Frame(0.1f);
-			Assert.Equal("p2", tool._render.sprite.name);
-			Assert.Equal(new[] { 7 }, _called);
-		} finally {
-			Directory.Delete(dir, true);
-		}
+		Png("p1", "p2");
+		Info._streamPath = Host.streamingAssetsPath;
+		MDragChangeSpriteMulti tool = Tool<MDragChangeSpriteMulti>();
+		tool._target = At(100);
+		tool._targetSize = new Vector2(20, 20);
+		tool._render = Make<SpriteRenderer>("picture");
+		tool._picPaths = new[] { "p1.png", "p2.png" };
+		Host.Frame(0.1f);
+		Press(tool);
+		Host.Drag(V(100));
+		Host.Frame(0.1f);
+		Assert.Equal("p1", tool._render.sprite.name);
+		Assert.Equal(1, tool._render.sprite.texture.width);
+		Host.Drag(V(100));
+		Host.Frame(0.1f);
+		Assert.Equal("p1", tool._render.sprite.name);
+		Host.Run(1);
+		Host.Drag(V(100));
+		Host.Frame(0.1f);
+		Assert.Equal("p2", tool._render.sprite.name);
+		Assert.Equal(new[] { 7 }, _called);
 	}
 
 	[Fact]

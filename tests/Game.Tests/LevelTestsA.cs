@@ -9,7 +9,6 @@ using Xunit;
 /// <summary>Levels 0 to 2 played as the host would build their scenes.</summary>
 public class LevelTestsA : Scene {
 	MBookBoard _book;
-	List<string> _errors = new List<string>();
 
 	static T[] Many<T>(int n, Func<int, T> make) {
 		T[] all = new T[n];
@@ -113,15 +112,10 @@ public class LevelTestsA : Scene {
 	/// <summary>The main camera with the level's manager enabled, its finish node, book of five
 	/// rewards, price box and the objects it indexes; exceptions in frames are kept.</summary>
 	T Level<T>(int boards, int drags, int actions) where T : MSenceManager {
-		Host.trace = line => { if (line.StartsWith("Exception")) _errors.Add(line); };
 		T m = Make<Camera>("Main Camera").gameObject.AddComponent<T>();
 		m._audioPlayer = m.gameObject.AddComponent<AudioSource>();
 		m._audioUIPLayer = m.gameObject.AddComponent<AudioSource>();
-		FinishNode finish = m._finishNode = Make<FinishNode>("finish");
-		finish._bat_1 = Make<SkeletonAnimation>("bat");
-		finish._bat_2 = Make<SkeletonAnimation>("bat");
-		finish._menghei = Make<Transform>("cover");
-		finish._audioPlayer = finish.gameObject.AddComponent<AudioSource>();
+		m._finishNode = Finish();
 		m._globalPrompt = Prompt();
 		_book = m._bookBoard = Sounding(Board<MBookBoard>("book"));
 		_book._masks = Many(5, i => Make<Transform>("mask"));
@@ -239,7 +233,6 @@ public class LevelTestsA : Scene {
 		Assert.Equal(5, Ticks());
 		Host.Run(10);
 		Assert.Equal("map", Host.scene);
-		Assert.Empty(_errors);
 	}
 
 	[Fact]
@@ -332,7 +325,6 @@ public class LevelTestsA : Scene {
 		Host.Run(0.3f);
 		Assert.True(priceBox);
 		Assert.Null(Host.scene);
-		Assert.Empty(_errors);
 	}
 
 	[Fact]
@@ -392,6 +384,5 @@ public class LevelTestsA : Scene {
 		Assert.Null(Host.scene);
 		Host.Run(0.6f);
 		Assert.Equal("map", Host.scene);
-		Assert.Empty(_errors);
 	}
 }

@@ -9,10 +9,6 @@ using Xunit;
 /// <summary>Levels 3 to 5: each test builds what the level's manager indexes, lets the 2 s ad
 /// fallback open board 0, plays the tasks with the finger and reads the book and the level's end.</summary>
 public class LevelTestsB : Scene {
-	static T[] Many<T>(int n, string name) where T : Component {
-		return Enumerable.Range(0, n).Select(i => Make<T>(name + i)).ToArray();
-	}
-
 	static MAction[] Acts(int n, string name) {
 		return Enumerable.Range(0, n).Select(i => (MAction)Delay(0.1f, name + i)).ToArray();
 	}
@@ -41,11 +37,7 @@ public class LevelTestsB : Scene {
 		T m = Make<Camera>("Main Camera").gameObject.AddComponent<T>();
 		m.enabled = false;
 		AudioSource audio = m._audioPlayer = m._audioUIPLayer = m.gameObject.AddComponent<AudioSource>();
-		FinishNode finish = m._finishNode = Make<FinishNode>("finish");
-		finish._bat_1 = Make<SkeletonAnimation>("bat 1");
-		finish._bat_2 = Make<SkeletonAnimation>("bat 2");
-		finish._menghei = Make<Transform>("cover");
-		finish._audioPlayer = audio;
+		m._finishNode = Finish();
 		MBookBoard book = m._bookBoard = Board<MBookBoard>("book");
 		book._masks = Many<Transform>(rewards, "mask");
 		book._openBtn = Make<Button>("book button");

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -21,6 +24,30 @@ public abstract class Scene : IDisposable {
 			go.transform.SetParent(parent);
 		}
 		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	protected static T[] Many<T>(int n, string name) where T : Component {
+		return Enumerable.Range(0, n).Select(i => Make<T>(name + i)).ToArray();
+	}
+
+	/// <summary>Writes blank 1x1 PNGs into a new temporary streaming folder.</summary>
+	protected static void Png(params string[] names) {
+		Host.streamingAssetsPath = Directory.CreateTempSubdirectory().FullName + "/";
+		foreach (string name in names) {
+			File.WriteAllBytes(Host.streamingAssetsPath + name + ".png", Convert.FromBase64String(
+				"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
+		}
+	}
+
+	/// <summary>The scene change: two bat animations, a cover and a sound.</summary>
+	protected static FinishNode Finish() {
+		FinishNode node = Make<FinishNode>("finish");
+		node._bat_1 = Make<SkeletonAnimation>("bat 1");
+		node._bat_2 = Make<SkeletonAnimation>("bat 2");
+		node._menghei = Make<Transform>("cover");
+		node._audioPlayer = node.gameObject.AddComponent<AudioSource>();
+		node._sound = new AudioClip { name = "bats" };
+		return node;
 	}
 
 	protected static MDelayAction Delay(float time, string name = "delay") {

@@ -5,22 +5,9 @@ using UnityEngine.UI;
 using Xunit;
 
 public class SceneTests : Scene {
-	static T[] Many<T>(int n, string name) where T : Component {
-		return Enumerable.Range(0, n).Select(i => Make<T>(name + i)).ToArray();
-	}
-
-	static FinishNode Node() {
-		FinishNode node = Make<FinishNode>("finish");
-		node._bat_1 = Make<SkeletonAnimation>("bat 1");
-		node._bat_2 = Make<SkeletonAnimation>("bat 2");
-		node._menghei = Make<Transform>("cover");
-		node._audioPlayer = node.gameObject.AddComponent<AudioSource>();
-		return node;
-	}
-
 	static MSceneStoryPage Story() {
 		MSceneStoryPage story = Make<Camera>("Main Camera").gameObject.AddComponent<MSceneStoryPage>();
-		story._finishNode = Node();
+		story._finishNode = Finish();
 		story._audioPlayer = story.gameObject.AddComponent<AudioSource>();
 		story._sounds = new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() };
 		story._anims = Many<SkeletonAnimation>(5, "anim");
@@ -42,7 +29,7 @@ public class SceneTests : Scene {
 		MBoard board = Board<MBoard>();
 		MSceneMap map = Make<Camera>("Main Camera").gameObject.AddComponent<MSceneMap>();
 		map._boards = new[] { board };
-		map._finishNode = Node();
+		map._finishNode = Finish();
 		map._audioPlayer = map.gameObject.AddComponent<AudioSource>();
 		map._audioUIPLayer = map.gameObject.AddComponent<AudioSource>();
 		map._sounds = new AudioClip[3];

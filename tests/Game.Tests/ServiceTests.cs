@@ -15,24 +15,6 @@ public class ServiceTests : Scene {
 		public bool Reward(int i) { return updateReward(i); }
 	}
 
-	/// <summary>Writes blank 1x1 PNGs into a new temporary streaming folder.</summary>
-	static void Png(params string[] names) {
-		Host.streamingAssetsPath = Directory.CreateTempSubdirectory().FullName + "/";
-		foreach (string name in names) {
-			File.WriteAllBytes(Host.streamingAssetsPath + name + ".png", Convert.FromBase64String(
-				"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
-		}
-	}
-
-	static FinishNode Finish() {
-		FinishNode finish = Make<FinishNode>("finish");
-		finish._bat_1 = Make<SkeletonAnimation>("bat 1");
-		finish._bat_2 = Make<SkeletonAnimation>("bat 2");
-		finish._menghei = Make<Transform>("cover");
-		finish._audioPlayer = finish.gameObject.AddComponent<AudioSource>();
-		return finish;
-	}
-
 	static MPriceBoxBoard PriceBox() {
 		MPriceBoxBoard board = Board<MPriceBoxBoard>("price box");
 		board._boxs = new Transform[3];

@@ -6,16 +6,6 @@ using Xunit;
 
 /// <summary>The start of the game: loading scene, home page, the music and the transition.</summary>
 public class StartTests : Scene {
-	static FinishNode Finish() {
-		FinishNode node = Make<FinishNode>("finish");
-		node._bat_1 = Make<SkeletonAnimation>("bat 1");
-		node._bat_2 = Make<SkeletonAnimation>("bat 2");
-		node._menghei = Make<Transform>("cover");
-		node._audioPlayer = node.gameObject.AddComponent<AudioSource>();
-		node._sound = new AudioClip { name = "bats" };
-		return node;
-	}
-
 	/// <summary>The loading scene's music, silent at first and kept across scene loads.</summary>
 	static AudioSource Music() {
 		AudioSource music = Make<AudioSource>("AudioDontMove");
