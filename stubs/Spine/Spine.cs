@@ -78,19 +78,15 @@ namespace Spine {
 		}
 	}
 
-	public interface Timeline {
-		void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha);
-	}
-
-	public abstract class CurveTimeline : Timeline {
+	public abstract class CurveTimeline {
 		protected CurveTimeline(int frameCount) { }
 		/// <summary>Keys are linear here.</summary>
 		public float GetCurvePercent(int frameIndex, float percent) { return percent < 0 ? 0 : percent > 1 ? 1 : percent; }
 		public abstract void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha);
 	}
 
-	/// <summary>Keys of (time, x, y); translation moves the bone from its setup position.</summary>
-	public class TranslateTimeline : CurveTimeline {
+	/// <summary>Keys of (time, x, y), ENTRIES floats each; the timelines built on it apply them.</summary>
+	public abstract class TranslateTimeline : CurveTimeline {
 		public const int ENTRIES = 3;
 		protected const int PREV_TIME = -3, PREV_X = -2, PREV_Y = -1, X = 1, Y = 2;
 		public int boneIndex;
@@ -99,39 +95,13 @@ namespace Spine {
 		public TranslateTimeline(int frameCount) : base(frameCount) {
 			frames = new float[frameCount * ENTRIES];
 		}
-
-		public void SetFrame(int frameIndex, float time, float x, float y) {
-			frameIndex *= ENTRIES;
-			frames[frameIndex] = time;
-			frames[frameIndex + X] = x;
-			frames[frameIndex + Y] = y;
-		}
-
-		public override void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha) {
-			if (time < frames[0]) {
-				return;
-			}
-			Bone bone = skeleton.bones.Items[boneIndex];
-			int frame = Animation.binarySearch(frames, time, ENTRIES);
-			float x, y;
-			if (time >= frames[frames.Length - ENTRIES]) {
-				x = frames[frames.Length + PREV_X];
-				y = frames[frames.Length + PREV_Y];
-			} else {
-				float percent = GetCurvePercent(frame / ENTRIES - 1, (time - frames[frame + PREV_TIME]) / (frames[frame] - frames[frame + PREV_TIME]));
-				x = frames[frame + PREV_X] + (frames[frame + X] - frames[frame + PREV_X]) * percent;
-				y = frames[frame + PREV_Y] + (frames[frame + Y] - frames[frame + PREV_Y]) * percent;
-			}
-			bone.x += (bone.data.x + x - bone.x) * alpha;
-			bone.y += (bone.data.y + y - bone.y) * alpha;
-		}
 	}
 }
 
 namespace Spine.Unity {
 	public class SkeletonAnimation : UnityEngine.MonoBehaviour {
-		public AnimationState state = new AnimationState();
-		public Skeleton skeleton = new Skeleton();
+		public AnimationState state { get; } = new AnimationState();
+		public Skeleton skeleton { get; } = new Skeleton();
 		public float timeScale = 1;
 	}
 }

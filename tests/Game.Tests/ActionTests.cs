@@ -274,8 +274,7 @@ public class ActionTests : Scene {
 
 	/// <summary>Keys (time, x, y) at 1 s (2, 4) and 2 s (4, 8).</summary>
 	static T Keys<T>(T timeline) where T : TranslateTimeline {
-		timeline.SetFrame(0, 1, 2, 4);
-		timeline.SetFrame(1, 2, 4, 8);
+		timeline.frames = new float[] { 1, 2, 4, 2, 4, 8 };
 		return timeline;
 	}
 
