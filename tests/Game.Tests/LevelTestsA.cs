@@ -187,12 +187,7 @@ public class LevelTestsA : Scene {
 		Array.ForEach(m._boards, Closed);
 		PlayerPrefs.SetInt("allUnLocked", 1);
 
-		Host.Run(1.9f);
-		Assert.False(m._boards[0]._closeBtn.enabled);
-		Host.Run(0.5f);
-		Assert.True(m._boards[0]._closeBtn.enabled);
-		Host.Click(m._boards[0]._closeBtn);
-		Host.Run(1);
+		OpenFirstBoard(m);
 
 		Use(plug, plug._targets[0].position);
 		Assert.Equal(0, plug.transform.localScale.x);
@@ -278,12 +273,7 @@ public class LevelTestsA : Scene {
 		bool priceBox = false;
 		m._priceBox._onOpenCallfunc = i => priceBox = true;
 
-		Host.Run(1.9f);
-		Assert.False(m._boards[0]._closeBtn.enabled);
-		Host.Run(0.5f);
-		Assert.True(m._boards[0]._closeBtn.enabled);
-		Host.Click(m._boards[0]._closeBtn);
-		Host.Run(1);
+		OpenFirstBoard(m);
 		Assert.True(m._boards[1]._closeBtn.enabled);
 
 		Use(m._drags[0], Target(m._drags[0]));
@@ -345,12 +335,7 @@ public class LevelTestsA : Scene {
 		Array.ForEach(m._boards, Closed);
 		PlayerPrefs.SetInt("allUnLocked", 1);
 
-		Host.Run(1.9f);
-		Assert.False(m._boards[0]._closeBtn.enabled);
-		Host.Run(0.5f);
-		Assert.True(m._boards[0]._closeBtn.enabled);
-		Host.Click(m._boards[0]._closeBtn);
-		Host.Run(1);
+		OpenFirstBoard(m);
 
 		Use(m._drags[0], Target(m._drags[0]));
 		Assert.True(m._drags[0] == null);

@@ -124,12 +124,7 @@ public class LevelTestsB : Scene {
 	static void Begin(MSenceManager m) {
 		Host.Frame(0);
 		m.enabled = true;
-		Host.Run(1.9f);
-		Assert.False(m._boards[0]._closeBtn.enabled);
-		Host.Run(0.3f);
-		Assert.True(m._boards[0]._closeBtn.enabled);
-		Host.Click(m._boards[0]._closeBtn);
-		Host.Run(0.5f);
+		OpenFirstBoard(m);
 	}
 
 	[Fact]
@@ -280,7 +275,7 @@ public class LevelTestsB : Scene {
 		MSceneLevel5 m = Level<MSceneLevel5>(1, 1, 1, 3, 0);
 		Begin(m);
 		Assert.Equal(new[] { 1f, 1f, 0f }, m._objs.Select(o => o.localScale.x));
-		Host.Run(3);
+		Host.Run(2.5f);
 		Assert.Equal(new[] { 1f, 0f, 1f }, m._objs.Select(o => o.localScale.x));
 		Host.Run(6.5f);
 		Assert.Null(Host.scene);

@@ -64,6 +64,16 @@ public abstract class Scene : IDisposable {
 		return board;
 	}
 
+	/// <summary>No ad answers, so a level's first board opens after the 2 s fallback; it is closed.</summary>
+	protected static void OpenFirstBoard(MSenceManager m) {
+		Host.Run(1.9f);
+		Assert.False(m._boards[0]._closeBtn.enabled);
+		Host.Run(0.5f);
+		Assert.True(m._boards[0]._closeBtn.enabled);
+		Host.Click(m._boards[0]._closeBtn);
+		Host.Run(1);
+	}
+
 	/// <summary>The main camera with a scene manager left disabled, so that its scene doesn't
 	/// start, and the book board (one spot) that its setSceneEnable checks.</summary>
 	protected static MSceneLoadding1 Manager() {
