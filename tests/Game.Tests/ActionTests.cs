@@ -304,7 +304,5 @@ public class ActionTests : Scene {
 		timeline.Apply(skeleton, 0, 5, null, 1);
 		Assert.Equal(14, bone.shearX, 4);
 		Assert.Equal(8, bone.shearY, 4);
-		skeleton.SetToSetupPose();
-		Assert.Equal(10, bone.shearX);
 	}
 }

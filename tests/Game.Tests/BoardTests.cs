@@ -484,8 +484,8 @@ public class BoardTests : Scene {
 		Host.Frame(0.01f);
 		talk.playTalk();
 		Host.Run(0.5f);
+		Assert.InRange(talk._text[0].text.Length, 1, 4);
 		Assert.StartsWith(talk._text[0].text, "Hello");
-		Assert.NotEqual("Hello", talk._text[0].text);
 		Host.Run(0.4f);
 		Assert.Equal(new[] { "Hello", "" }, talk._text.Select(t => t.text));
 		Host.Run(1);

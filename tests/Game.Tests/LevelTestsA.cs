@@ -172,7 +172,12 @@ public class LevelTestsA : Scene {
 			talk._overAction = Delay(0.1f);
 			talk._skipBtn = Make<Button>("skip");
 		}
-		MDragForPossObj plug = Poss(0, Delay(0.1f)), plug2 = Poss(1, Delay(0.1f)), brow = Poss(4, Delay(0.1f), Delay(0.1f), Delay(0.1f));
+		MAction[] showBrush = Many(3, i => Make<MScaleInstantAction>("brush in"));
+		foreach (MScaleInstantAction show in showBrush) {
+			show._transform = m._drags[5].transform;
+			show._targetScale = Vector2.one;
+		}
+		MDragForPossObj plug = Poss(0, Delay(0.1f)), plug2 = Poss(1, Delay(0.1f)), brow = Poss(4, showBrush);
 		MDragForPossObj slots = Poss(2, m._UIActions[8], m._UIActions[9], m._UIActions[10]);
 		m._drags[0] = plug;
 		m._drags[1] = plug2;
@@ -211,6 +216,7 @@ public class LevelTestsA : Scene {
 			Use(brow, brow._targets[i].position);
 			Assert.Equal(0, brow.transform.localScale.x);
 			Assert.Equal(i < 2 ? 3 : 4, Ticks());
+			Assert.Equal(1, m._drags[5].transform.localScale.x);
 			Use(m._drags[5], Target(m._drags[5]));
 			Assert.Equal(1, brow.transform.localScale.x);
 			Assert.Equal(0, m._drags[5].transform.localScale.x);

@@ -129,6 +129,7 @@ public class LevelTestsB : Scene {
 
 	[Fact]
 	public void F8_Level3CandlesDinnerDrag6AndWoundEndOnTheMap() {
+		Png("dinner2", "wound2");
 		PlayerPrefs.SetInt("allUnLocked", 1);
 		MSceneLevel3 m = Level<MSceneLevel3>(5, 7, 18, 11, 8, 1, 2);
 		m._spineAnims = Many<SkeletonAnimation>(1, "spine");
@@ -196,7 +197,7 @@ public class LevelTestsB : Scene {
 		}
 		Host.Run(3.5f);
 		Assert.Equal("11010", Ticks(m));
-		Assert.Equal("dinner2", m._objs[3].GetComponent<Image>().sprite.name);
+		Assert.Equal(new Rect(0, 0, 1, 1), m._objs[3].GetComponent<Image>().sprite.rect);
 		// Board 3 done reveals tool 6, whose task gives reward 2 after 6.5 s.
 		Host.Click(m._touchObjs[0]);
 		Host.Run(0.5f);
@@ -211,7 +212,7 @@ public class LevelTestsB : Scene {
 		Play(d[3], 4.5f, Targets(d[3]));
 		Play(d[4], 1, Targets(d[4]));
 		Play(d[4], 1, Targets(d[4]));
-		Assert.Equal("wound2", cream._image.sprite.name);
+		Assert.Equal(new Rect(0, 0, 1, 1), cream._image.sprite.rect);
 		Play(d[5], 1, Targets(d[5])[0]);
 		Play(d[5], 1, Targets(d[5])[1]);
 		foreach (MDragNoMove paper in m._paperDrag) {

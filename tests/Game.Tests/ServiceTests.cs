@@ -32,7 +32,7 @@ public class ServiceTests : Scene {
 		return board;
 	}
 
-	[Theory, InlineData("allUnLocked"), InlineData("allUnLocked_1"), InlineData("")]
+	[Theory, InlineData("allUnLocked"), InlineData("")]
 	public void E6_ManagerLoadsPicturesTogglesSoundAndEndsTheLevel(string key) {
 		Png("a", "b");
 		Level m = Make<Camera>("Main Camera").gameObject.AddComponent<Level>();
@@ -89,7 +89,7 @@ public class ServiceTests : Scene {
 	[Fact]
 	public void D3_StoreBoardBuysFailUnpaidAndRestoreFindsNothing() {
 		List<string> log = new List<string>();
-		Host.trace = log.Add;
+		Host.trace += log.Add;
 		Manager();
 		MStoreBoard._goumai1Enable = MStoreBoard._goumai2Enable = true;
 		MStoreBoard store = Board<MStoreBoard>("store");

@@ -53,7 +53,7 @@ public class StartTests : Scene {
 	[Fact]
 	public void F2_HomePlaysIntroWhenNoAdComesAndStartAsksForStory() {
 		List<string> log = new List<string>();
-		Host.trace = log.Add;
+		Host.trace += log.Add;
 		MSceneHomePage home = Home();
 		Button start = home._btns[0];
 		PlayerPrefs.SetInt("successedLevel", 3);
