@@ -15,7 +15,6 @@ public class PluginManager {
 	public Action<AdType> OnAdsFailedHandler;
 	public Action<AdType> OnAdsRemoveHandler;
 	public Action<AdType> OnAdsShowHandler;
-	public Action<AdType> OnAdsLoadedHandler;
 	public Action<string, int, bool> OnAdsRewardHandler;
 	public Action<string> OnPurchaseSuccessEvent;
 	public Action<string> OnPurchaseFailedEvent;

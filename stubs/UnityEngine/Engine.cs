@@ -75,15 +75,13 @@ namespace UnityEngine {
 	/// <summary>Reads the file at once; its texture has the PNG's width and height, or is the 8x8
 	/// error texture when the file can't be read.</summary>
 	public class WWW : YieldInstruction {
-		public string error;
 		Texture2D _texture;
 		public WWW(string url) {
 			_texture = new Texture2D(8, 8) { name = Path.GetFileNameWithoutExtension(url) };
 			try {
 				byte[] png = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
 				_texture = new Texture2D(bigEndian(png, 16), bigEndian(png, 20)) { name = _texture.name };
-			} catch (Exception e) {
-				error = e.Message;
+			} catch (Exception) {
 			}
 		}
 		static int bigEndian(byte[] b, int at) { return b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]; }

@@ -117,7 +117,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform { get { return _transform; } }
-		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy {
 			get { return _activeSelf && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy); }
 		}
