@@ -347,7 +347,7 @@ public class MSimpleConversation : MonoBehaviour {
 						_roleEnterAction[_role[_showedIndex]]._nextAction = _talkAction[_showedIndex];
 						// By the time this callback runs _showedIndex has already been
 						// incremented, hence the -1.
-						_roleEnterAction[_role[_showedIndex]]._overCallFunc = () => {_audioPlayer.PlayOneShot(_talkSounds[_showedIndex-1]);};
+						_roleEnterAction[_role[_showedIndex]]._overCallFunc = () => {if(_showedIndex-1 < _talkSounds.Length) {_audioPlayer.PlayOneShot(_talkSounds[_showedIndex-1]);}};
 					}else{
 						if(_role[_showedIndex-1]!=_role[(_showedIndex)]) {
 							// The previous speaker leaves first and chains into the new speaker's
@@ -355,9 +355,11 @@ public class MSimpleConversation : MonoBehaviour {
 							_roleOutAction[_role[_showedIndex - 1]]._nextAction = _roleEnterAction[_role[_showedIndex]];
 							_roleOutAction[_role[_showedIndex - 1]].runAction();
 							_roleEnterAction[_role[_showedIndex]]._nextAction = _talkAction[_showedIndex];
-							_roleEnterAction[_role[_showedIndex]]._overCallFunc = () => { _audioPlayer.PlayOneShot(_talkSounds[_showedIndex-1]); }; //这里刷新是_showedIndex-1
+							_roleEnterAction[_role[_showedIndex]]._overCallFunc = () => { if(_showedIndex-1 < _talkSounds.Length) { _audioPlayer.PlayOneShot(_talkSounds[_showedIndex-1]); } }; //这里刷新是_showedIndex-1
 						}else {
-							_audioPlayer.PlayOneShot(_talkSounds[_showedIndex]);
+							if(_showedIndex < _talkSounds.Length) {
+								_audioPlayer.PlayOneShot(_talkSounds[_showedIndex]);
+							}
 							_talkAction[_showedIndex].runAction();
 						}
 						// On the final line the skip button is removed, without its sound.

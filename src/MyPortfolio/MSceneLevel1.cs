@@ -190,6 +190,7 @@ namespace MyPortfolio
                     if (_bookBoard.getAllExcept(4))
                     {
                         setSceneDisable();
+                        _isPingbi = true;
                     }
                 };
                 delay3.runAction();

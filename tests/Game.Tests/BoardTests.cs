@@ -506,6 +506,14 @@ public class BoardTests : Scene {
 		Assert.Equal(Vector2.one, (Vector2)talk._nextStepBtn.transform.localScale);
 		Host.Run(2);
 		Assert.Equal("Bye", talk._text[0].text);
+
+		// No talk sounds, and one speaker says two lines in a row.
+		talk._talkSounds = new AudioClip[0];
+		talk._role = new[] { 1, 1, 0 };
+		log.Clear();
+		talk.playTalk();
+		Host.Run(3);
+		Assert.Equal(new[] { "in 1", "out 1", "in 0" }, log);
 	}
 
 	[Fact]

@@ -316,6 +316,8 @@ public class LevelTestsA : Scene {
 		Use(toCollect, toCollect._target[0].position, 2.5f);
 		Use(collect._pieces[0], collect._fixedPosT[0].position, 2.1f);
 		Assert.Equal(5, Ticks());
+		m.setSceneEnable();
+		Assert.False(toCollect.enabled);
 		Host.Run(2.8f);
 		Assert.False(priceBox);
 		Host.Run(0.3f);
