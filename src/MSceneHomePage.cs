@@ -21,6 +21,7 @@ public class MSceneHomePage : MSenceManager
         {
             PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
             PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+            PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
             
             
 
@@ -71,6 +72,15 @@ public class MSceneHomePage : MSenceManager
             _delay.stopAction();
             PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
         }
+    }
+    /// <summary>
+    /// The SDK outlives the scene, so its handlers are let go when the scene goes.
+    /// </summary>
+    void OnDestroy()
+    {
+        PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
+        PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+        PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
     }
     protected override void init()
     {

@@ -59,6 +59,15 @@ public class MSceneLevel0 : MSenceManager {
 			PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
 		}
 	}
+	/// <summary>
+	/// The SDK outlives the scene, so its handlers are let go when the scene goes.
+	/// </summary>
+	void OnDestroy()
+	{
+		PluginManager.Instance.OnAdsFailedHandler -= OnAdsOverHandler;
+		PluginManager.Instance.OnAdsRemoveHandler -= OnAdsOverHandler;
+		PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
+	}
 
     /// <summary>
     /// Only wiring is done here; the order matters because several actions are chained by reference

@@ -36,6 +36,7 @@ public class MSceneLevel3 : MSenceManager
         {
             PluginManager.Instance.OnAdsFailedHandler -= new System.Action<AdType>(OnAdsFailedHandler);
             PluginManager.Instance.OnAdsRemoveHandler -= new System.Action<AdType>(OnAdsFailedHandler);
+            PluginManager.Instance.OnAdsShowHandler -= new System.Action<AdType>(OnAdsShowHandler);
             MDelayAction da = this.gameObject.AddComponent<MDelayAction>();
             da._duringTime = 0;
             da.setAutoDestory(true);
@@ -63,6 +64,15 @@ public class MSceneLevel3 : MSenceManager
 
             PluginManager.Instance.OnAdsShowHandler -= new System.Action<AdType>(OnAdsShowHandler);
         }
+    }
+    /// <summary>
+    /// The SDK outlives the scene, so its handlers are let go when the scene goes.
+    /// </summary>
+    void OnDestroy()
+    {
+        PluginManager.Instance.OnAdsFailedHandler -= new System.Action<AdType>(OnAdsFailedHandler);
+        PluginManager.Instance.OnAdsRemoveHandler -= new System.Action<AdType>(OnAdsFailedHandler);
+        PluginManager.Instance.OnAdsShowHandler -= new System.Action<AdType>(OnAdsShowHandler);
     }
     protected override void init()
 	{

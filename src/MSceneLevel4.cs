@@ -15,6 +15,7 @@ public class MSceneLevel4: MSenceManager {
             // removed events fire, or the timeout fires as well.
             PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
             PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+            PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
            
             // A zero-length delay runs the board open through the action system instead of inside
             // the ad plugin's callback.
@@ -42,6 +43,15 @@ public class MSceneLevel4: MSenceManager {
             _delay.stopAction();
             PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
         }
+    }
+    /// <summary>
+    /// The SDK outlives the scene, so its handlers are let go when the scene goes.
+    /// </summary>
+    void OnDestroy()
+    {
+        PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
+        PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+        PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
     }
     MDelayAction _delay;
     protected override void init()

@@ -11,6 +11,7 @@ public class MSceneLevel5 : MSenceManager {
         {
             PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
             PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+            PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
            
             MDelayAction delay = this.gameObject.AddComponent<MDelayAction>();
             delay._duringTime = 0;
@@ -33,6 +34,15 @@ public class MSceneLevel5 : MSenceManager {
             _delay.stopAction();
             PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
         }
+    }
+    /// <summary>
+    /// The SDK outlives the scene, so its handlers are let go when the scene goes.
+    /// </summary>
+    void OnDestroy()
+    {
+        PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
+        PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+        PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
     }
     MDelayAction _delay;
     protected override void init()

@@ -114,6 +114,7 @@ public abstract class MSenceManager : MonoBehaviour {
 		}
 	}
 
+	int _loadedTexs;
 	/// <summary>
 	/// Loads one texture from the streaming path into a SpriteRenderer, or else an Image, with a
 	/// centred pivot at 100 pixels per unit.
@@ -132,23 +133,27 @@ public abstract class MSenceManager : MonoBehaviour {
 				var image = _needTexs[i].GetComponent<Image>();
 				image.sprite = Sprite.Create(t,new Rect(0,0,t.width,t.height),Vector2.one * 0.5f,100,0,SpriteMeshType.FullRect);
 			}
-			// The cover comes down when the last index finishes, not when all loads have; loads
-			// running in parallel may still be pending.
-			if(i == _needTexs.Length - 1)
+			// The cover comes down when every load has finished, whichever order they end in.
+			if(++_loadedTexs == _needTexs.Length)
 			{
 				_finishNode._menghei.localScale = Vector3.zero;
 			}
 		}
+		www.Dispose();
 	}
 	
 	void Start () {
 
-		// Covers the scene at 100x scale until the texture loads finish.
+		// Covers the scene at 100x scale until the texture loads finish, if there are any.
 		_finishNode._menghei.localScale = Vector3.one * 100;
 		Info._streamPath = FileUtil.streamingAssetPath;
 		for(int i = 0;i<_needTexs.Length;++i)
 		{
 			StartCoroutine(this.addTexture(i));
+		}
+		if(_needTexs.Length == 0)
+		{
+			_finishNode._menghei.localScale = Vector3.zero;
 		}
 
 		if(_storeBoard != null && _mengheiEnter != null && _mengheiOut != null)

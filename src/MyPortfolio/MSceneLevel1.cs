@@ -36,6 +36,7 @@ namespace MyPortfolio
                 // panel a second time.
                 PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
                 PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+                PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
 
                 // The zero-length delay defers the panel opening to the action system instead of
                 // running it inside the ad callback.
@@ -67,6 +68,15 @@ namespace MyPortfolio
                 _delay.stopAction();
                 PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
             }
+        }
+        /// <summary>
+        /// The SDK outlives the scene, so its handlers are let go when the scene goes.
+        /// </summary>
+        void OnDestroy()
+        {
+            PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
+            PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+            PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
         }
 
         /// <summary>

@@ -78,6 +78,7 @@ namespace MyPortfolio
             {
                 PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
                 PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+                PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
 
                 var delay = gameObject.AddComponent<MDelayAction>();
                 delay._duringTime = 0f;
@@ -103,6 +104,15 @@ namespace MyPortfolio
                 _delay.stopAction();
                 PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
             }
+        }
+        /// <summary>
+        /// The SDK outlives the scene, so its handlers are let go when the scene goes.
+        /// </summary>
+        void OnDestroy()
+        {
+            PluginManager.Instance.OnAdsFailedHandler -= OnAdsFailedHandler;
+            PluginManager.Instance.OnAdsRemoveHandler -= OnAdsFailedHandler;
+            PluginManager.Instance.OnAdsShowHandler -= OnAdsShowHandler;
         }
 
         protected override void dragStartCallfunc(int index)

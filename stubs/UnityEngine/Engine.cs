@@ -74,7 +74,7 @@ namespace UnityEngine {
 
 	/// <summary>Reads the file at once; its texture has the PNG's width and height, or is the 8x8
 	/// error texture when the file can't be read.</summary>
-	public class WWW : YieldInstruction {
+	public class WWW : YieldInstruction, IDisposable {
 		Texture2D _texture;
 		public WWW(string url) {
 			_texture = new Texture2D(8, 8) { name = Path.GetFileNameWithoutExtension(url) };
@@ -87,6 +87,7 @@ namespace UnityEngine {
 		static int bigEndian(byte[] b, int at) { return b[at] << 24 | b[at + 1] << 16 | b[at + 2] << 8 | b[at + 3]; }
 		public bool isDone { get { return true; } }
 		public Texture2D textureNonReadable { get { return _texture; } }
+		public void Dispose() { }
 	}
 
 	public static class Resources {

@@ -33,7 +33,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>One frame of dt seconds: Start, Update, coroutines, scene activation, then the
-		/// objects destroyed during the frame go.</summary>
+		/// objects destroyed during the frame go, with OnDestroy sent to their behaviours.</summary>
 		public static void Frame(float dt) {
 			_frame++;
 			Time.deltaTime = dt;
@@ -139,6 +139,9 @@ namespace UnityEngine {
 					remove(child.gameObject);
 				}
 				foreach (Component c in go._components) {
+					if (c is MonoBehaviour && !c._destroyed) {
+						call(c, "OnDestroy");
+					}
 					c._destroyed = true;
 				}
 				if (go.transform._parent != null) {
@@ -146,6 +149,9 @@ namespace UnityEngine {
 				}
 				_objects.Remove(go);
 			} else if (obj is Component c) {
+				if (c is MonoBehaviour && !c._destroyed) {
+					call(c, "OnDestroy");
+				}
 				c.gameObject._components.Remove(c);
 			}
 			obj._destroyed = true;

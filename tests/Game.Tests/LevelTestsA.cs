@@ -325,6 +325,20 @@ public class LevelTestsA : Scene {
 		Assert.Null(Host.scene);
 	}
 
+	/// <summary>An ad shows as level 2 starts, and the scene is left before the ad is removed.</summary>
+	[Fact]
+	public void Level2LeftWhileItsAdShowsLetsGoOfItsHandlers() {
+		MSceneLevel2 m = Level<MSceneLevel2>(4, 5, 1);
+		m._boards[1]._firstOpenAction = Delay(0.1f);
+		Host.Frame(0.1f);
+		PluginManager.Instance.OnAdsShowHandler(AdType.rewarded);
+		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
+		m._finishNode.playLoadding("homePage");
+		Host.Frame(0.1f);
+		Assert.False(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
+		Assert.False(Holds(PluginManager.Instance.OnAdsFailedHandler, m));
+	}
+
 	[Fact]
 	public void F7_Level2ToolsAndBoardsGiveRewardsThenMap() {
 		MSceneLevel2 m = Level<MSceneLevel2>(4, 5, 1);

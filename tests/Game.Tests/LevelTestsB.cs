@@ -230,8 +230,9 @@ public class LevelTestsB : Scene {
 		Assert.Equal("map", Host.scene);
 	}
 
-	[Fact]
-	public void F9_Level4ToolsGiveTheirRewardsThenThePriceBox() {
+	/// <summary>Level 4's manager with the person action and the six tools its init indexes, tool 4
+	/// scaling in one stroke.</summary>
+	static MSceneLevel4 Level4() {
 		MSceneLevel4 m = Level<MSceneLevel4>(5, 3, 1, 1, 1, 1);
 		m._personActions = Acts(1, "person");
 		MDragObj[] d = Tools(m, typeof(MDragForPosObj), typeof(MDragForPosObj), typeof(MDragForPossObj),
@@ -241,6 +242,28 @@ public class LevelTestsB : Scene {
 			spring._duringTime = 0.1f;
 		}
 		((MDragForPossObj)d[4])._targetActions = springs;
+		return m;
+	}
+
+	/// <summary>An ad shows as the level starts, and the scene is left before the ad is removed.</summary>
+	[Theory, InlineData(4), InlineData(5)]
+	public void LevelLeftWhileItsAdShowsLetsGoOfItsHandlers(int level) {
+		MSenceManager m = level == 4 ? Level4() : Level<MSceneLevel5>(1, 1, 1, 3, 0);
+		Host.Frame(0);
+		m.enabled = true;
+		Host.Frame(0.1f);
+		PluginManager.Instance.OnAdsShowHandler(AdType.Rewarded);
+		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
+		m._finishNode.playLoadding("homePage");
+		Host.Frame(0.1f);
+		Assert.False(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
+		Assert.False(Holds(PluginManager.Instance.OnAdsFailedHandler, m));
+	}
+
+	[Fact]
+	public void F9_Level4ToolsGiveTheirRewardsThenThePriceBox() {
+		MSceneLevel4 m = Level4();
+		MDragObj[] d = m._drags;
 		m._boards[1]._dragObjs = d.Take(5).ToArray();
 		d[5].transform.localScale = Vector3.zero;
 		MPriceBoxBoard box = m._priceBox = Board<MPriceBoxBoard>("price box");

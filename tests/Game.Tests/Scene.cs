@@ -64,12 +64,20 @@ public abstract class Scene : IDisposable {
 		return board;
 	}
 
-	/// <summary>No ad answers, so a level's first board opens after the 2 s fallback; it is closed.</summary>
+	/// <summary>Whether the ad SDK still holds one of the object's handlers.</summary>
+	protected static bool Holds(Delegate handlers, object target) {
+		return handlers != null && handlers.GetInvocationList().Any(h => h.Target == target);
+	}
+
+	/// <summary>No ad answers, so a level's first board opens after the 2 s fallback, which lets go
+	/// of the ad show handler; it is closed.</summary>
 	protected static void OpenFirstBoard(MSenceManager m) {
 		Host.Run(1.9f);
 		Assert.False(m._boards[0]._closeBtn.enabled);
+		Assert.True(Holds(PluginManager.Instance.OnAdsShowHandler, m));
 		Host.Run(0.5f);
 		Assert.True(m._boards[0]._closeBtn.enabled);
+		Assert.False(Holds(PluginManager.Instance.OnAdsShowHandler, m));
 		Host.Click(m._boards[0]._closeBtn);
 		Host.Run(1);
 	}

@@ -74,6 +74,14 @@ public class ServiceTests : Scene {
 	}
 
 	[Fact]
+	public void E6_SceneWithoutPicturesToLoadIsUncovered() {
+		Level m = Make<Camera>("Main Camera").gameObject.AddComponent<Level>();
+		m._finishNode = Finish();
+		Host.Frame(0.1f);
+		Assert.Equal(0, m._finishNode._menghei.localScale.x);
+	}
+
+	[Fact]
 	public void D2_BookBoardTicksEachSpotOnce() {
 		MBookBoard book = Manager()._bookBoard;
 		book._masks = new[] { Make<Transform>("mask 0"), Make<Transform>("mask 1") };

@@ -71,6 +71,7 @@ public class StartTests : Scene {
 		Assert.Empty(home._spineAnims[0].state.tracks);
 		Host.Run(0.2f);
 		Assert.Equal("animation", home._spineAnims[0].state.tracks[0].animationName);
+		Assert.False(Holds(PluginManager.Instance.OnAdsShowHandler, home));
 		Assert.Contains("Sound intro", log);
 		Host.Click(start);
 		Host.Run(1.3f);
@@ -97,6 +98,17 @@ public class StartTests : Scene {
 		Host.Run(1.6f);
 		Assert.Equal("animation", home._spineAnims[0].state.tracks[0].animationName);
 		Assert.True(home._btns[0].enabled);
+	}
+
+	[Fact]
+	public void F2_HomeLeftWhileItsAdShowsLetsGoOfItsHandlers() {
+		MSceneHomePage home = Home();
+		Host.Frame(1 / 60f);
+		PluginManager.Instance.OnAdsShowHandler(AdType.Full);
+		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, home));
+		home._finishNode.playLoadding("homePage");
+		Host.Frame(1 / 60f);
+		Assert.False(Holds(PluginManager.Instance.OnAdsRemoveHandler, home));
 	}
 
 	[Fact]
