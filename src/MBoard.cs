@@ -260,10 +260,12 @@ public class MBoard : MonoBehaviour
     {
         this._closeAction.runAction();
         this.onClose();
-        // When the board succeeded, the close action ends in successCallFunc instead of
-        // onCloseFinished. _closeFailCallfunc is called on every close, successful or not.
+        // When the board succeeded, this close action ends in successCallFunc instead of its own
+        // callback, which successCallFunc puts back for later closes. _closeFailCallfunc is called
+        // on every close, successful or not.
         if (_isSuccessed && _closeCallfunc != null)
         {
+            _closeOverCallFunc = this._closeAction._overCallFunc;
             this._closeAction._overCallFunc = this.successCallFunc;
         }
         if (_closeFailCallfunc != null)
@@ -277,8 +279,11 @@ public class MBoard : MonoBehaviour
 
     }
 
+    private MAction.ActionOverCallfunc _closeOverCallFunc;
+
     void successCallFunc()
     {
+        this._closeAction._overCallFunc = _closeOverCallFunc;
         _closeCallfunc(_boardId);
         // flag decides whether the scene is enabled again after a successful close.
         if (flag)

@@ -87,6 +87,13 @@ public class BoardTests : Scene {
 		Host.Run(0.2f);
 		Assert.Equal("closed 3", calls.Last());
 		Assert.True(manager._homeBtn.enabled);
+
+		board.openBoard();
+		Host.Run(0.2f);
+		Host.Click(board._closeBtn);
+		Host.Run(0.2f);
+		Assert.Equal(new[] { "failed 3", "failed 3", "closed 3", "failed 3" }, calls);
+		Assert.True(board._closeBtn.enabled);
 	}
 
 	[Fact]
