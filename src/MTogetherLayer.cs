@@ -246,48 +246,32 @@ public class MTogetherLayer : MLayer
         MGroupAction _group = gameObject.AddComponent<MGroupAction>();
         _group.setAutoDestory(true);
         _group._nextAction = _allFixedAction;
-        // The finishing animation is fixed at exactly five pieces and needs a crack line. It fades
-        // the crack and moves each piece to its assembled position, then runs _allFixedAction.
-        // Parameters are read by MGroupAction in kind order.
-        _group._ak_kind = new MGroupAction.ActionKind[6];
+        // The finishing animation fades the crack, if there is one, and moves each piece to its
+        // assembled position, then runs _allFixedAction. Parameters are read by MGroupAction in
+        // kind order. Without a crack the colour step is skipped and reads nothing, so the pieces
+        // read their durations from entry 0, and entry 1 is a duration too.
+        _group._ak_kind = new MGroupAction.ActionKind[_pieces.Length + 1];
         _group._ak_kind[0] = MGroupAction.ActionKind.AK_colorSimple;
-        _group._ak_kind[1] = MGroupAction.ActionKind.AK_posToSimple;
-        _group._ak_kind[2] = MGroupAction.ActionKind.AK_posToSimple;
-        _group._ak_kind[3] = MGroupAction.ActionKind.AK_posToSimple;
-        _group._ak_kind[4] = MGroupAction.ActionKind.AK_posToSimple;
-        _group._ak_kind[5] = MGroupAction.ActionKind.AK_posToSimple;
 
-        _group._ak_transform = new Transform[6];
-        _group._ak_transform[0] = _brokenLine.transform;
-        _group._ak_transform[1] = _pieces[0].transform;
-        _group._ak_transform[2] = _pieces[1].transform;
-        _group._ak_transform[3] = _pieces[2].transform;
-        _group._ak_transform[4] = _pieces[3].transform;
-        _group._ak_transform[5] = _pieces[4].transform;
+        _group._ak_transform = new Transform[_pieces.Length + 1];
+        _group._ak_transform[0] = _brokenLine != null ? _brokenLine.transform : null;
 
-        _group._ak_runTimeDelay = new float[6];
+        _group._ak_runTimeDelay = new float[_pieces.Length + 1];
         _group._ak_runTimeDelay[0] = 0;
-        _group._ak_runTimeDelay[1] = 0;
-        _group._ak_runTimeDelay[2] = 0;
-        _group._ak_runTimeDelay[3] = 0;
-        _group._ak_runTimeDelay[4] = 0;
-        _group._ak_runTimeDelay[5] = 0;
 
-        _group._ak_fPara = new float[7];
+        _group._ak_fPara = new float[_pieces.Length + 2];
         _group._ak_fPara[0] = 1;
-        _group._ak_fPara[1] = 0;
-        _group._ak_fPara[2] = 1;
-        _group._ak_fPara[3] = 1;
-        _group._ak_fPara[4] = 1;
-        _group._ak_fPara[5] = 1;
-        _group._ak_fPara[6] = 1;
+        _group._ak_fPara[1] = _brokenLine != null ? 0 : 1;
 
-        _group._ak_vec2Para = new Vector2[5];
-        _group._ak_vec2Para[0] = new Vector2(_fixedPosT[0].position.x, _fixedPosT[0].position.y);
-        _group._ak_vec2Para[1] = new Vector2(_fixedPosT[1].position.x, _fixedPosT[1].position.y);
-        _group._ak_vec2Para[2] = new Vector2(_fixedPosT[2].position.x, _fixedPosT[2].position.y);
-        _group._ak_vec2Para[3] = new Vector2(_fixedPosT[3].position.x, _fixedPosT[3].position.y);
-        _group._ak_vec2Para[4] = new Vector2(_fixedPosT[4].position.x, _fixedPosT[4].position.y);
+        _group._ak_vec2Para = new Vector2[_pieces.Length];
+        for (int i = 0; i < _pieces.Length; i++)
+        {
+            _group._ak_kind[i + 1] = MGroupAction.ActionKind.AK_posToSimple;
+            _group._ak_transform[i + 1] = _pieces[i].transform;
+            _group._ak_runTimeDelay[i + 1] = 0;
+            _group._ak_fPara[i + 2] = 1;
+            _group._ak_vec2Para[i] = new Vector2(_fixedPosT[i].position.x, _fixedPosT[i].position.y);
+        }
 
         _group._ak_vec3Para = new Vector3[1];
         _group._ak_vec3Para[0] = new Vector3(1, 1,1);

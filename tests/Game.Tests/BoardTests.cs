@@ -402,37 +402,37 @@ public class BoardTests : Scene {
 		Assert.True(layer._allFixedAction.isAction());
 	}
 
-	[Fact]
-	public void D10_TogetherLayerBreaksAndRejoinsItsPieces() {
+	[Theory, InlineData(5, true), InlineData(2, false)]
+	public void D10_TogetherLayerBreaksAndRejoinsItsPieces(int n, bool crack) {
 		Manager();
 		MTogetherLayer layer = Layer<MTogetherLayer>();
 		layer._closeBtn = Make<Button>("close");
 		layer._closeBtnClickAction = Delay(0.1f);
 		layer._showRing = Make<Transform>("ring");
-		layer._brokenLine = Make<Image>("crack");
+		layer._brokenLine = crack ? Make<Image>("crack") : null;
 		layer._allFixedAction = Delay(1);
 		layer._fixedPosDis = Vector2.one;
 		layer._scaleOffsetOnDrag = Vector2.one;
 		Transform table = Make<Transform>("table", Make<Transform>("room", Make<Transform>("house")));
-		layer._pieces = Enumerable.Range(0, 5).Select(i => Make<MDragToPos>("piece", table)).ToArray();
-		layer._fixedPosT = Enumerable.Range(0, 5).Select(i => At(i, 0)).ToArray();
-		layer._brokenPosT = Enumerable.Range(0, 5).Select(i => At(2 * i, 0)).ToArray();
-		layer._falledPosT = Enumerable.Range(0, 5).Select(i => At(5 * i, -5)).ToArray();
+		layer._pieces = Enumerable.Range(0, n).Select(i => Make<MDragToPos>("piece", table)).ToArray();
+		layer._fixedPosT = Enumerable.Range(0, n).Select(i => At(i, 0)).ToArray();
+		layer._brokenPosT = Enumerable.Range(0, n).Select(i => At(2 * i, 0)).ToArray();
+		layer._falledPosT = Enumerable.Range(0, n).Select(i => At(5 * i, -5)).ToArray();
 		foreach (MDragToPos piece in layer._pieces) {
 			piece._audioUIPlayer = Make<AudioSource>();
 		}
 		Host.Frame(0.01f);
 		layer.openLayer();
-		Assert.Equal(new Vector3(4, 0, 0), layer._pieces[4].transform.position);
+		Assert.Equal(new Vector3(n - 1, 0, 0), layer._pieces[n - 1].transform.position);
 		Host.Run(3);
-		Near(new Vector3(20, -5, 0), layer._pieces[4].transform.position);
-		for (int i = 0; i < 5; i++) {
+		Near(new Vector3(5 * (n - 1), -5, 0), layer._pieces[n - 1].transform.position);
+		for (int i = 0; i < n; i++) {
 			DragTo(layer._pieces[i], new Vector3(i, 0, 0));
 		}
 		Host.Run(1);
 		Assert.Equal(Vector3.zero, layer._showRing.localScale);
 		Host.Run(1);
-		Near(new Vector3(4, 0, 0), layer._pieces[4].transform.position);
+		Near(new Vector3(n - 1, 0, 0), layer._pieces[n - 1].transform.position);
 		Assert.True(layer._allFixedAction.isAction());
 	}
 
