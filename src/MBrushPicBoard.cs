@@ -17,6 +17,8 @@ public class MBrushPicBoard : MBoard, IPointerDownHandler, IDragHandler {
 
     private bool _isPenInited = false;
 
+    private int _texIndex;
+
 
 	/// <summary>
 	/// Does nothing when no painter is assigned, but the pointer handlers still call _painter.
@@ -28,7 +30,7 @@ public class MBrushPicBoard : MBoard, IPointerDownHandler, IDragHandler {
             _painter.brushScale = _penScale;
             _painter.penTex = _penTex;
             _painter.isErase = false;
-            _painter.sourceTexture = _sourceTex[0];
+            _painter.sourceTexture = _sourceTex[_texIndex];
             _painter.Init();
 
         }
@@ -36,7 +38,8 @@ public class MBrushPicBoard : MBoard, IPointerDownHandler, IDragHandler {
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        // Setup waits for the first touch, and the painter starts on the first source texture.
+        // Setup waits for the first touch, and the painter starts on the source texture last
+        // chosen by changeTex, the first one if none was.
         if (!_isPenInited)
         {
             _isPenInited = true;
@@ -56,6 +59,7 @@ public class MBrushPicBoard : MBoard, IPointerDownHandler, IDragHandler {
     /// </summary>
     public void changeTex(int index)
     {
+        _texIndex = index;
         _painter.sourceTexture = _sourceTex[index];
     }
 }

@@ -302,13 +302,20 @@ public class BoardTests : Scene {
 	public void D9_BrushPicBoardPaintsWhereItIsTouched() {
 		MBrushPicBoard board = Board<MBrushPicBoard>();
 		board._painter = Make<RenderTexturePainter>("painter");
-		board._sourceTex = new[] { new Texture2D(4, 4) };
+		board._sourceTex = new[] { new Texture2D(4, 4), new Texture2D(2, 2) };
 		Host.Frame(0.01f);
 		Host.Press(board.gameObject, new Vector2(1, 2));
 		Host.Drag(new Vector2(3, 4));
 		Host.Release(new Vector2(3, 4));
 		Assert.Equal(new[] { new Vector3(1, 2, 0), new Vector3(3, 4, 0) }, board._painter.strokes.Select(s => s.position));
 		Assert.Same(board._sourceTex[0], board._painter.sourceTexture);
+
+		MBrushPicBoard other = Board<MBrushPicBoard>("other");
+		other._painter = Make<RenderTexturePainter>("other painter");
+		other._sourceTex = board._sourceTex;
+		other.changeTex(1);
+		Host.Press(other.gameObject, Vector2.zero);
+		Assert.Same(other._sourceTex[1], other._painter.sourceTexture);
 	}
 
 	[Fact]
