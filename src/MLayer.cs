@@ -332,9 +332,14 @@ public class MLayer : MonoBehaviour
 
         if (_nodeForCopyChildren != null)
         {
-            // Keep only the first child of the copy source and detach the others, so children
+            // Keep only the first child of the copy source and destroy the others, so children
             // added during the last session are dropped. The node must have at least one child.
+            // Destroy is deferred, so they are also detached to leave the node at once.
             Transform _tempNode = _nodeForCopyChildren.GetChild(0);
+            for (int i = 1; i < _nodeForCopyChildren.childCount; i++)
+            {
+                Destroy(_nodeForCopyChildren.GetChild(i).gameObject);
+            }
             _nodeForCopyChildren.DetachChildren();
             _tempNode.SetParent(_nodeForCopyChildren);
         }

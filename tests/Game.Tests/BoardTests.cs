@@ -357,7 +357,7 @@ public class BoardTests : Scene {
 		Host.Frame(0.01f);
 		moved.position = new Vector3(9, 9, 0);
 		faded.color = red;
-		Make<Transform>("left over", source);
+		Transform left = Make<Transform>("left over", source);
 		layer.openLayer();
 		Assert.Equal(new Vector3(1, 2, 0), moved.position);
 		Assert.Equal(Color.white, faded.color);
@@ -365,6 +365,7 @@ public class BoardTests : Scene {
 		Assert.False(layer._closeBtn.enabled);
 		Host.Run(0.2f);
 		Assert.True(layer._closeBtn.enabled);
+		Assert.True(left == null);
 		for (int i = 0; i < 2; i++) {
 			layer.closeLayer();
 			Host.Run(0.2f);
