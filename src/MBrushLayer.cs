@@ -155,17 +155,21 @@ public class MBrushLayer:MLayer,IPointerDownHandler,IDragHandler,IPointerUpHandl
             if (_painter_2 != null)
             {
                 float xScale = _painter_2.transform.lossyScale.x / _painter.transform.lossyScale.x;
+                float yScale = _painter_2.transform.lossyScale.y / _painter.transform.lossyScale.y;
                 // Mirroring maps the world offset from the main painter, scaled by the lossyScale
                 // ratio, onto the other painter. With main scale 2 and second scale 1, a touch 4
-                // units right of the main painter lands 2 units right of the second. On press,
-                // both axes use the x ratio.
-                Vector3 pos = Camera.main.WorldToScreenPoint((Camera.main.ScreenToWorldPoint(mousePos) - _painter.transform.position) * xScale + _painter_2.transform.position);
+                // units right of the main painter lands 2 units right of the second. Each axis
+                // uses its own ratio, as on drag.
+                Vector3 dir = Camera.main.ScreenToWorldPoint(mousePos) - _painter.transform.position;
+                Vector3 pos = Camera.main.WorldToScreenPoint(new Vector3(dir.x * xScale, dir.y * yScale, 0) + _painter_2.transform.position);
                 _painter_2.Drawing(pos, null);
             }
             if (_painter_3 != null)
             {
                 float xScale = _painter_3.transform.lossyScale.x / _painter.transform.lossyScale.x;
-                Vector3 pos = Camera.main.WorldToScreenPoint((Camera.main.ScreenToWorldPoint(mousePos) - _painter.transform.position) * xScale + _painter_3.transform.position);
+                float yScale = _painter_3.transform.lossyScale.y / _painter.transform.lossyScale.y;
+                Vector3 dir = Camera.main.ScreenToWorldPoint(mousePos) - _painter.transform.position;
+                Vector3 pos = Camera.main.WorldToScreenPoint(new Vector3(dir.x * xScale, dir.y * yScale, 0) + _painter_3.transform.position);
                 _painter_3.Drawing(pos, null);
             }
         }
@@ -236,7 +240,7 @@ public class MBrushLayer:MLayer,IPointerDownHandler,IDragHandler,IPointerUpHandl
             if (_painter_2 != null)
             {
                 float xScale = _painter_2.transform.lossyScale.x / _painter.transform.lossyScale.x;
-                // When dragging, y is scaled by its own ratio, unlike the press.
+                // y is scaled by its own ratio, as on press.
                 float yScale = _painter_2.transform.lossyScale.y / _painter.transform.lossyScale.y;
                 Vector3 dir = Camera.main.ScreenToWorldPoint(mousePos) - _painter.transform.position;
                 Vector3 sc = new Vector3(dir.x * xScale, dir.y * yScale, 0);
@@ -257,8 +261,17 @@ public class MBrushLayer:MLayer,IPointerDownHandler,IDragHandler,IPointerUpHandl
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        // Only the main painter gets EndDraw, and this happens even when the layer is not enabled.
+        // Every painter ends its stroke, even when the layer is not enabled, so the next press
+        // starts a new line on each.
         _painter.EndDraw();
+        if (_painter_2 != null)
+        {
+            _painter_2.EndDraw();
+        }
+        if (_painter_3 != null)
+        {
+            _painter_3.EndDraw();
+        }
     }
 
 	public void initPen()
