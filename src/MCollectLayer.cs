@@ -122,8 +122,8 @@ public class MCollectLayer : MLayer
             _pieces[i].transform.position = new Vector3(_falledPosT[i].position.x, _falledPosT[i].position.y, 0);
             _pieces[i].transform.localScale = new Vector3(_falledPosT[i].localScale.x, _falledPosT[i].localScale.y, 1);
             // Rotate adds to the current rotation. The Z delta turns the piece to the scattered
-            // angle, and the extra 1 on X and Y is applied every time the panel opens.
-            _pieces[i].transform.Rotate(new Vector3(1, 1, _falledPosT[i].eulerAngles.z - _pieces[i].transform.eulerAngles.z));
+            // angle.
+            _pieces[i].transform.Rotate(new Vector3(0, 0, _falledPosT[i].eulerAngles.z - _pieces[i].transform.eulerAngles.z));
             _pieces[i].setEnable();
         }
 
