@@ -43,7 +43,7 @@ public class MPriceBoxBoard : MBoard {
     {
         // With 3 boxes and maxIndex 2, lastIndex becomes 1 and the direction is -1. The chosen box
         // then moves step by step, swapping with its neighbour and turning back at either end.
-        int maxIndex = (int)(Random.value * _boxs.Length);
+        int maxIndex = Random.Range(0, _boxs.Length);
         int times = 5;
         int lastIndex = maxIndex == _boxs.Length - 1 ? maxIndex - 1 : maxIndex + 1;
         int dirFlag = maxIndex == _boxs.Length - 1 ? -1 : 1;
@@ -127,7 +127,7 @@ public class MPriceBoxBoard : MBoard {
         do
         {
             flag++;
-            id = Random.Range(0, 2);
+            id = Random.Range(0, 3);
             switch (id)
             {
                 case 0:
@@ -234,12 +234,11 @@ public class MPriceBoxBoard : MBoard {
 
                 willOpenAction.runAction();
             }
-            // This block runs for every box in the loop, so the particles and the sound restart
-            // once per box.
-            _finishParticle.transform.position = transform.position;
-            _finishParticle.Play();
-
-            _audioPlayer.PlayOneShot(_finishSound);
         }
+        // The particles and the sound play once for the tap, not once per box.
+        _finishParticle.transform.position = transform.position;
+        _finishParticle.Play();
+
+        _audioPlayer.PlayOneShot(_finishSound);
     }
 }

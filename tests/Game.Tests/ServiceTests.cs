@@ -117,7 +117,7 @@ public class ServiceTests : Scene {
 	public void D4_PriceBoxGivesARewardNotYetUnlockedAndGoesToTheMap() {
 		Manager();
 		MPriceBoxBoard board = PriceBox();
-		for (int i = 86; i < 100; i++) {
+		foreach (int i in Enumerable.Range(86, 14).Concat(Enumerable.Range(111, 6))) {
 			PlayerPrefs.SetInt("lock_" + i, 1);
 		}
 		Host.Frame(0.1f);
