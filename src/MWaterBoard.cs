@@ -391,7 +391,7 @@ public class MWaterBoard : MBoard {
             bool flag;
             do
             {
-                temp = (int)Mathf.Floor(UnityEngine.Random.value * _bottles.Length);
+                temp = UnityEngine.Random.Range(0, _bottles.Length);
                 flag = false;
                 for (int j = 0; j < i; j++)
                 {

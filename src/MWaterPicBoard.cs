@@ -443,10 +443,9 @@ public class MWaterPicBoard : MBoard
 			bool isRepeat;
 			do
 			{
-				// Random.value can return 1, which would give index == Length; in practice the
-				// do/while rejects only repeats. The rejection loop ends only while free indices
+				// The do/while rejects only repeats. The rejection loop ends only while free indices
 				// remain.
-				index = (int)Mathf.Floor(Random.value * _dragBottles.Length);
+				index = Random.Range(0, _dragBottles.Length);
 				isRepeat = false;
 				for (int j = 0; j < i; ++j)
 				{
