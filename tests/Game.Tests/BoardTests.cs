@@ -87,6 +87,13 @@ public class BoardTests : Scene {
 		Host.Run(0.2f);
 		Assert.Equal("closed 3", calls.Last());
 		Assert.True(manager._homeBtn.enabled);
+
+		board.openBoard();
+		Host.Run(0.2f);
+		Host.Click(board._closeBtn);
+		Host.Run(0.2f);
+		Assert.Equal(new[] { "failed 3", "failed 3", "closed 3", "failed 3" }, calls);
+		Assert.True(board._closeBtn.enabled);
 	}
 
 	[Fact]
@@ -295,13 +302,20 @@ public class BoardTests : Scene {
 	public void D9_BrushPicBoardPaintsWhereItIsTouched() {
 		MBrushPicBoard board = Board<MBrushPicBoard>();
 		board._painter = Make<RenderTexturePainter>("painter");
-		board._sourceTex = new[] { new Texture2D(4, 4) };
+		board._sourceTex = new[] { new Texture2D(4, 4), new Texture2D(2, 2) };
 		Host.Frame(0.01f);
 		Host.Press(board.gameObject, new Vector2(1, 2));
 		Host.Drag(new Vector2(3, 4));
 		Host.Release(new Vector2(3, 4));
 		Assert.Equal(new[] { new Vector3(1, 2, 0), new Vector3(3, 4, 0) }, board._painter.strokes.Select(s => s.position));
 		Assert.Same(board._sourceTex[0], board._painter.sourceTexture);
+
+		MBrushPicBoard other = Board<MBrushPicBoard>("other");
+		other._painter = Make<RenderTexturePainter>("other painter");
+		other._sourceTex = board._sourceTex;
+		other.changeTex(1);
+		Host.Press(other.gameObject, Vector2.zero);
+		Assert.Same(other._sourceTex[1], other._painter.sourceTexture);
 	}
 
 	[Fact]
@@ -343,7 +357,7 @@ public class BoardTests : Scene {
 		Host.Frame(0.01f);
 		moved.position = new Vector3(9, 9, 0);
 		faded.color = red;
-		Make<Transform>("left over", source);
+		Transform left = Make<Transform>("left over", source);
 		layer.openLayer();
 		Assert.Equal(new Vector3(1, 2, 0), moved.position);
 		Assert.Equal(Color.white, faded.color);
@@ -351,6 +365,7 @@ public class BoardTests : Scene {
 		Assert.False(layer._closeBtn.enabled);
 		Host.Run(0.2f);
 		Assert.True(layer._closeBtn.enabled);
+		Assert.True(left == null);
 		for (int i = 0; i < 2; i++) {
 			layer.closeLayer();
 			Host.Run(0.2f);
@@ -395,37 +410,37 @@ public class BoardTests : Scene {
 		Assert.True(layer._allFixedAction.isAction());
 	}
 
-	[Fact]
-	public void D10_TogetherLayerBreaksAndRejoinsItsPieces() {
+	[Theory, InlineData(5, true), InlineData(2, false)]
+	public void D10_TogetherLayerBreaksAndRejoinsItsPieces(int n, bool crack) {
 		Manager();
 		MTogetherLayer layer = Layer<MTogetherLayer>();
 		layer._closeBtn = Make<Button>("close");
 		layer._closeBtnClickAction = Delay(0.1f);
 		layer._showRing = Make<Transform>("ring");
-		layer._brokenLine = Make<Image>("crack");
+		layer._brokenLine = crack ? Make<Image>("crack") : null;
 		layer._allFixedAction = Delay(1);
 		layer._fixedPosDis = Vector2.one;
 		layer._scaleOffsetOnDrag = Vector2.one;
 		Transform table = Make<Transform>("table", Make<Transform>("room", Make<Transform>("house")));
-		layer._pieces = Enumerable.Range(0, 5).Select(i => Make<MDragToPos>("piece", table)).ToArray();
-		layer._fixedPosT = Enumerable.Range(0, 5).Select(i => At(i, 0)).ToArray();
-		layer._brokenPosT = Enumerable.Range(0, 5).Select(i => At(2 * i, 0)).ToArray();
-		layer._falledPosT = Enumerable.Range(0, 5).Select(i => At(5 * i, -5)).ToArray();
+		layer._pieces = Enumerable.Range(0, n).Select(i => Make<MDragToPos>("piece", table)).ToArray();
+		layer._fixedPosT = Enumerable.Range(0, n).Select(i => At(i, 0)).ToArray();
+		layer._brokenPosT = Enumerable.Range(0, n).Select(i => At(2 * i, 0)).ToArray();
+		layer._falledPosT = Enumerable.Range(0, n).Select(i => At(5 * i, -5)).ToArray();
 		foreach (MDragToPos piece in layer._pieces) {
 			piece._audioUIPlayer = Make<AudioSource>();
 		}
 		Host.Frame(0.01f);
 		layer.openLayer();
-		Assert.Equal(new Vector3(4, 0, 0), layer._pieces[4].transform.position);
+		Assert.Equal(new Vector3(n - 1, 0, 0), layer._pieces[n - 1].transform.position);
 		Host.Run(3);
-		Near(new Vector3(20, -5, 0), layer._pieces[4].transform.position);
-		for (int i = 0; i < 5; i++) {
+		Near(new Vector3(5 * (n - 1), -5, 0), layer._pieces[n - 1].transform.position);
+		for (int i = 0; i < n; i++) {
 			DragTo(layer._pieces[i], new Vector3(i, 0, 0));
 		}
 		Host.Run(1);
 		Assert.Equal(Vector3.zero, layer._showRing.localScale);
 		Host.Run(1);
-		Near(new Vector3(4, 0, 0), layer._pieces[4].transform.position);
+		Near(new Vector3(n - 1, 0, 0), layer._pieces[n - 1].transform.position);
 		Assert.True(layer._allFixedAction.isAction());
 	}
 
