@@ -21,6 +21,7 @@ public class MPainterCanChange : MonoBehaviour {
 			// Init runs only after sourceTexture holds the new texture.
 			_painter.Init ();
 		}
+		texWWW.Dispose ();
 	}
 
 	public void changeText(int index){

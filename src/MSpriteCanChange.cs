@@ -30,6 +30,7 @@ public class MSpriteCanChange : MonoBehaviour {
 				_image.sprite = Sprite.Create (tText, new Rect (0, 0, tText.width, tText.height), Vector2.one * 0.5f);
 			}
 		}
+		texWWW.Dispose ();
 	}
 	
 	public void changeText(int index){
