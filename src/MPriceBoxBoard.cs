@@ -52,7 +52,7 @@ public class MPriceBoxBoard : MBoard {
         action._ak_transform = new Transform[times * 2];
         action._ak_runTimeDelay = new float[times * 2];
         action._ak_fPara = new float[times * 2];
-        // Three vectors per hop: start, peak and end. Only the parabola entries read them.
+        // Three vectors per hop: the parabola's end and peak, then the other box's target.
         action._ak_vec2Para = new Vector2[times * 3];
 
         Vector2[] poses = new Vector2[_boxs.Length];
