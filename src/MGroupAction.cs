@@ -128,9 +128,47 @@ public class MGroupAction : MAction
 
 	bool doAction ()
 	{
-		// A missing target skips the step without consuming parameters, shifting every later
-		// step's parameters onto the wrong entries.
+		// A missing target skips the step, but its parameters are still consumed, so every later
+		// step reads its own entries.
 		if (!_ak_transform [_runIndex]) {//缺少对象
+			switch (_ak_kind [_runIndex]) {
+			case ActionKind.AK_posByInstant: case ActionKind.AK_posToInstant: case ActionKind.AK_scaleInstant:
+				_vec2Index++;
+				break;
+			case ActionKind.AK_posBySimple: case ActionKind.AK_posToSimple: case ActionKind.AK_scaleSimple: case ActionKind.AK_shake:
+				_vec2Index++;
+				_fIndex++;
+				break;
+			case ActionKind.AK_posBySpring: case ActionKind.AK_posToSpring: case ActionKind.AK_scaleSpring:
+			case ActionKind.AK_posParabola: case ActionKind.AK_jumpTo: case ActionKind.AK_jumpBy: case ActionKind.AK_ParaBolaBy:
+				_vec2Index += 2;
+				_fIndex++;
+				break;
+			case ActionKind.AK_rotateInstant: case ActionKind.AK_delay: case ActionKind.AK_anim: case ActionKind.AK_alphaInstant:
+				_fIndex++;
+				break;
+			case ActionKind.AK_rotateSimple: case ActionKind.AK_alphaSimple:
+				_fIndex += 2;
+				break;
+			case ActionKind.AK_rotateSpring:
+				_fIndex += 3;
+				break;
+			case ActionKind.AK_colorInstant:
+				_fIndex++;
+				_vec3Index++;
+				break;
+			case ActionKind.AK_colorSimple:
+				_fIndex += 2;
+				_vec3Index++;
+				break;
+			case ActionKind.AK_spine:
+				_fIndex++;
+				_strIndex++;
+				break;
+			case ActionKind.AK_order:
+				_intIndex++;
+				break;
+			}
 			return false;	
 		}
 		switch (_ak_kind [_runIndex]) {

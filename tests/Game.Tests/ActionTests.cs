@@ -51,6 +51,13 @@ public class ActionTests : Scene {
 		Host.Run(1.2f);
 		Assert.Equal(new Vector3(4, 6, 0), t.position);
 		Assert.False(group.isAction());
+		// A step without a target is skipped, and the next step still reads its own parameters.
+		group._ak_transform = new[] { null, t };
+		group._ak_runTimeDelay = new[] { 0f, 0f };
+		group._ak_vec2Para = new[] { new Vector2(9, 9), new Vector2(1, 2) };
+		group.runAction();
+		Host.Run(1.2f);
+		Assert.Equal(new Vector3(1, 2, 0), t.position);
 	}
 
 	[Fact]
