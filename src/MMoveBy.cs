@@ -11,12 +11,12 @@ public class MMoveBy : MIntervalAction
 	Vector2 _targetPos;//目标位置
 
 	/// <summary>
-	/// Target is computed from this object's position, but the movement is applied to _transform.
+	/// Target is computed from the position of _transform, the object that is moved.
 	/// </summary>
 	protected override void doBeforeRun ()
 	{
 		_speed = _targetDis / _duringTime;
-		_targetPos = _targetDis + new Vector2 (base.transform.position.x, base.transform.position.y);
+		_targetPos = _targetDis + new Vector2 (_transform.position.x, _transform.position.y);
 	}
 
 	protected override void doAction ()

@@ -87,7 +87,6 @@ public class ActionTests : Scene {
 		RunToEnd(to, 1);
 		Assert.Equal(new Vector3(-2, 2, 0), t.position);
 		MMoveBy move = Act<MMoveBy>(t);
-		move.transform.position = t.position;
 		move._duringTime = 1;
 		move._targetDis = new Vector2(2, 2);
 		RunToEnd(move, 1);
