@@ -30,7 +30,7 @@ public class MJumpByAction : MIntervalAction
 		// fall 1 gives vt 2; over 3s, rise 2s and fall 1s.
 		float vt = Mathf.Abs (Mathf.Sqrt (topDistance / downDistance));  
 		_t2 = _duringTime / (vt + 1);  //平分
-		_t1 = _t2 * vt;
+		_t1 = _duringTime - _t2;
 	}
 
 	protected override void doAction ()

@@ -20,11 +20,12 @@ public class MJumpToAction : MIntervalAction
 		_originPosition = new Vector2 (_transform.position.x, _transform.position.y);
 
 		float topDistance = Mathf.Abs (_highPosition.y - _originPosition.y);
-		// A target at the peak height makes this zero, so vt becomes infinite and _t2 zero.
+		// A target at the peak height makes this zero, so vt becomes infinite, _t2 zero and the
+		// rise takes the whole duration.
 		float downDistance = Mathf.Abs (_targetPosition.y - _highPosition.y);
 		float vt = Mathf.Abs (Mathf.Sqrt (topDistance / downDistance));  
 		_t2 = _duringTime / (vt + 1);  //平分
-		_t1 = _t2 * vt;
+		_t1 = _duringTime - _t2;
 	}
 
 	protected override void doAction ()

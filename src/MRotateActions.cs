@@ -89,7 +89,7 @@ public class MRotateSpringAction : MIntervalAction {
 		float t2 = Mathf.Sqrt(Mathf.Abs(_targetRotate - _springRotate));
 		float t = Mathf.Abs(Mathf.Sqrt(t1/t2));
 		_t2 = _duringTime/(t+1);
-		_t1 = _t2*t;
+		_t1 = _duringTime - _t2;
 	}
 
 	protected override void doAction(){

@@ -80,7 +80,7 @@ public class MScaleSpringAction : MIntervalAction {
 		float t2 = Mathf.Sqrt((_targetScale - _springScale).magnitude);
 		float t = Mathf.Abs(Mathf.Sqrt(t1/t2));
 		_t2 = _duringTime/(t+1);
-		_t1 = _t2*t;
+		_t1 = _duringTime - _t2;
 	}
 
 	protected override void doAction(){

@@ -44,7 +44,7 @@ public class MSpringMoveBy : MIntervalAction {
 		float t = Mathf.Abs(Mathf.Sqrt(t1 / t2));
 		// Dividing by t+1 keeps _t1 + _t2 equal to _duringTime.
 		_t2 = _duringTime/(t+1);
-		_t1 = _t2*t;
+		_t1 = _duringTime - _t2;
 	}
 
 	protected override void doAction(){
@@ -95,7 +95,7 @@ public class MSpringMoveTo : MIntervalAction {
         float t2 = Mathf.Sqrt((_targetPosition - _springPosition).magnitude);
         float t = Mathf.Abs(Mathf.Sqrt(t1 / t2));
         _t2 = _duringTime / (t + 1);
-        _t1 = _t2 * t;
+        _t1 = _duringTime - _t2;
 	}
 
 	protected override void doAction(){

@@ -133,6 +133,19 @@ public class ActionTests : Scene {
 		parabolaBy._targetDis = new Vector2(4, 0);
 		parabolaBy._midDis = new Vector2(2, 3);
 		Assert.True(ArcTop(parabolaBy) > 2.9f);
+		// A target at the peak's height: the jump rises all the way, with no fall.
+		MJumpToAction riseTo = Act<MJumpToAction>();
+		riseTo._targetPosition = riseTo._highPosition = new Vector2(4, 3);
+		MJumpByAction riseBy = Act<MJumpByAction>();
+		riseBy._targetDis = riseBy._highDis = new Vector2(4, 3);
+		foreach (MIntervalAction rise in new MIntervalAction[] { riseTo, riseBy }) {
+			rise._duringTime = 1;
+			rise.runAction();
+			Host.Run(0.5f);
+			Assert.InRange(rise.transform.position.y, 2, 3);
+			Host.Run(0.6f);
+			Assert.Equal(new Vector3(4, 3, 0), rise.transform.position);
+		}
 	}
 
 	[Fact]
