@@ -32,8 +32,13 @@ public class MRotateSimpleAction : MIntervalAction {
 
 	protected override void doBeforeRun(){
 		_originRotate = _transform.localRotation.eulerAngles.z;
-		// Uses eulerAngles.z, which reads in 0..360, so a target of -90 from 0 turns the long way
-		// through -90 rather than wrapping.
+		// eulerAngles.z reads in 0..360, so the origin is moved by a turn to within half a turn of
+		// the target: from -30 (read as 330) to 0 it turns by 30 the short way.
+		if (_originRotate - _targetRotate > 180) {
+			_originRotate -= 360;
+		} else if (_targetRotate - _originRotate > 180) {
+			_originRotate += 360;
+		}
 		_accSpeed = (_targetRotate-_originRotate)*4/_duringTime/_duringTime;
 	}
 
@@ -82,6 +87,12 @@ public class MRotateSpringAction : MIntervalAction {
 
 	protected override void doBeforeRun(){
 		_originRotate = _transform.localRotation.eulerAngles.z;
+		// As in the simple rotation, the origin is taken within half a turn of the spring angle.
+		if (_originRotate - _springRotate > 180) {
+			_originRotate -= 360;
+		} else if (_springRotate - _originRotate > 180) {
+			_originRotate += 360;
+		}
 		_oldRotate = _originRotate;
 		// Time split between legs uses the fourth root of each angular distance, as in the spring
 		// move.
