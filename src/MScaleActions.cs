@@ -43,9 +43,7 @@ public class MScaleSimpleAction : MIntervalAction {
 			_transform.localScale = new Vector3(_targetScale.x,_targetScale.y,Mathf.Max(_targetScale.x,_targetScale.y));
 		}else{
 			Vector2 currentScale = _targetScale - _accSpeed*(_duringTime-_timeSincePlay)*(_duringTime-_timeSincePlay)/2 ;
-			// During the second half z already uses the target's larger axis rather than the
-			// current scale.
-			_transform.localScale = new Vector3(currentScale.x,currentScale.y,Mathf.Max(_targetScale.x,_targetScale.y));
+			_transform.localScale = new Vector3(currentScale.x,currentScale.y,Mathf.Max(currentScale.x,currentScale.y));
 		}
 
 	}
@@ -93,7 +91,7 @@ public class MScaleSpringAction : MIntervalAction {
 			_transform.localScale = new Vector3(_targetScale.x,_targetScale.y,Mathf.Max(_targetScale.x,_targetScale.y));
 		}else{
 			Vector2 currentScale = (_targetScale-_springScale)* Mathf.Sqrt((_timeSincePlay-_t1)*(_timeSincePlay-_t1)/_t2/_t2) + _springScale;
-			_transform.localScale =  new Vector3(currentScale.x,currentScale.y,Mathf.Max(_targetScale.x,_targetScale.y));;
+			_transform.localScale =  new Vector3(currentScale.x,currentScale.y,Mathf.Max(currentScale.x,currentScale.y));;
 		}
 
 	}
