@@ -236,6 +236,7 @@ public class MDragToPos : MDragable {
 	protected override void onFingerUp( Vector2 pos ){
 		if (_tempAction) {
 			_tempAction.stopAction ();
+			Destroy (_tempAction);
 		}
 		doReleaseAction ();
 		setDisble ();
@@ -287,16 +288,16 @@ public class MDragToPos : MDragable {
 		dragAction._ak_fPara = new float[]{ 0f,0f, 0f , _rotateOffsetOnDrag};
 		dragAction._ak_vec2Para = new Vector2[]{ curPos + _posOffsetOnDrag, _scaleOffsetOnDrag};
 		dragAction.setAutoDestory (true);
-		dragAction.runAction();
-		
 
+		// With a pickup animation the move starts when it ends; without one it starts now.
 		if (_dragAction != null) {
 			_dragAction._nextAction = dragAction;
 			_dragAction.runAction ();
 		} else {
 			dragAction.runAction ();
 		}
-		// Remembered so release can stop the pickup animation if it is still running.
+		// Remembered so release can stop the pickup move if it is still running, or drop it if it
+		// still waits for the pickup animation.
 		_tempAction = dragAction;
 	}
 	public void doReleaseAction(){

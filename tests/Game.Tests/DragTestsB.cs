@@ -203,6 +203,22 @@ public class DragTestsB : Scene {
 		Assert.Equal(1, all);
 		Assert.True(piece._overAction.isAction());
 
+		// With a pickup animation the piece follows only after it; a tap during it leaves the piece home.
+		MDragToPos lifted = Pos<MDragToPos>(At(3, 0));
+		lifted._dragAction = Delay(0.8f, "pickup");
+		Grab(lifted);
+		To(3, 0);
+		Assert.Equal(Vector3.zero, lifted.transform.position);
+		Host.Run(0.6f);
+		To(3, 0);
+		Assert.Equal(new Vector3(3, 0, 0), lifted.transform.position);
+		Host.Release(new Vector2(3, 0));
+		Host.Run(0.6f);
+		Host.Press(lifted.gameObject, new Vector2(1, 1));
+		Host.Release(new Vector2(1, 1));
+		Host.Run(1);
+		Assert.Equal(Vector3.zero, lifted.transform.position);
+
 		Grab(fade);
 		To(3, 0);
 		Host.Run(0.2f);
