@@ -211,8 +211,9 @@ public class MTouchToArea : MDragable
         else
         {
             // A running pick-up or return action is stopped first so it does not fight the new
-            // return.
+            // return; one still waiting for the pick-up action is dropped so it never starts.
             _tempAction.stopAction();
+            Destroy(_tempAction);
             doReleaseAction();
         }
         // Input goes off after the return starts; setEnable runs at the end of the chain.
@@ -265,7 +266,7 @@ public class MTouchToArea : MDragable
             _scaleOffsetOnDrag
         };
         action.setAutoDestory(true);
-        action.runAction();
+        // With a pick-up action the move starts when it ends; without one it starts now.
         if (_dragAction != null)
         {
             _dragAction._nextAction = action;

@@ -278,6 +278,18 @@ public class DragTestsB : Scene {
 		To(0, 3);
 		Assert.True(piece._fixedAction[1].isAction());
 		Assert.Equal(1, all);
+		// With a pick-up action the piece rubs nothing until it ends.
+		MTouchToArea lifted = Piece<MTouchToArea>();
+		lifted._areaPoint = new[] { At(3, 0) };
+		lifted._dis = new[] { Vector2.one * 0.5f };
+		lifted._fixedAction = new MAction[] { Delay(0.2f, "rub") };
+		lifted._dragAction = Delay(0.5f, "pickup");
+		Grab(lifted);
+		To(3, 0);
+		Assert.False(lifted._fixedAction[0].isAction());
+		Host.Run(0.5f);
+		To(3, 0);
+		Assert.True(lifted._fixedAction[0].isAction());
 	}
 
 	[Fact]
