@@ -606,7 +606,15 @@ public class MDragObj : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoint
 	public void goBackAndDisable() {
 		_isWraped = false;
 		setDragDisable();
-		doReleaseAction()._overCallFunc = destoryCallfunc;
+		// destoryCallfunc re-enables grabbing, at once or when the release action ends; here it
+		// stays off.
+		doReleaseAction()._overCallFunc = () => {
+			destoryCallfunc();
+			setDragDisable();
+			if (_releaseAction) {
+				_releaseAction._overCallFunc = null;
+			}
+		};
 	}
 	/// <summary>
 	/// 道具回到原来位置后被启用

@@ -61,6 +61,10 @@ public class DragTestsA : Scene {
 		Host.Run(1);
 		Assert.Equal(Vector3.zero, tool.transform.position);
 		Assert.True(_sceneBtn.enabled);
+		tool.goBackAndDisable();
+		Host.Run(1);
+		Press(tool);
+		Assert.False(tool.getWraped());
 	}
 
 	[Fact]
