@@ -663,14 +663,15 @@ public class MDragObj : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoint
 	/// 播放释放声音
 	/// </summary>
 	private void playReleaseSound() {		
-		// _isSound is cleared before it is tested on line 612, so the release voice clip never
-		// plays from here.
+		// Every release mutes the voice clips; the release voice clip is scheduled only if they
+		// were not muted already.
+		bool isSound = _isSound;
 		_isSound = false;
 		_audioUIPlayer.Stop();
 		if (!_isPlayPersonSound) {
 			_isPlayPersonSound = true;
 			_audioUIPlayer.PlayOneShot(_releaseSound);
-			if (_releasePersonSound && _isSound) {
+			if (_releasePersonSound && isSound) {
 				_isSound = false;
 				MDelayAction delayAction = gameObject.AddComponent<MDelayAction>();
 				delayAction._duringTime = _releaseSoundTime;
