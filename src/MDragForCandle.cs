@@ -53,8 +53,9 @@ public class MDragForCandle : MDragObj
 	{
 		if (_fixedCount < _candles.Length)
 		{
-			// Each new touch starts unlit, so the match must be struck again after every release.
-			_isMarched = false;
+			// Each new touch starts unlit and its fire goes out, so the match must be struck again
+			// after every release.
+			clearTheFire();
 			if (_prompts.Length > 0)
 			{
 				_prompts[0].playPrompt();
