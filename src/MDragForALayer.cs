@@ -90,11 +90,11 @@ public class MDragForALayer : MDragToPos {
 			events[i]._nextAction = null;
 			events[i]._overCallFunc = null;
 			events[i].stopAction ();
-			transform.position = new Vector3 (_originPosition.x, _originPosition.y, 0f);
-			transform.localScale = new Vector3 (_originScale.x, _originScale.y, 1f);
-			// Rotating by the negative current z angle brings rotation back to zero.
-			transform.Rotate (new Vector3 (0f, 0f, -transform.rotation.eulerAngles.z));
 		}
+		transform.position = new Vector3 (_originPosition.x, _originPosition.y, 0f);
+		transform.localScale = new Vector3 (_originScale.x, _originScale.y, 1f);
+		// Rotating by the negative current z angle brings rotation back to zero.
+		transform.Rotate (new Vector3 (0f, 0f, -transform.rotation.eulerAngles.z));
 		_enabled = true;
 		Camera.main.GetComponent<MSenceManager>().setSceneEnable();
 	}
