@@ -25,9 +25,11 @@ public class MTouchForLayer : MDragable
     protected override void onFingerDown(Vector2 pos)
     {
         Camera.main.GetComponent<MSenceManager>()._mengheiEnter.runAction();
-        // The first action plays and then the second; the layer opens when the second starts.
+        // The first action plays and then the second; the layer opens when the second starts, and
+        // an end opener left by an earlier early release is cleared.
         _firstAction._nextAction = _secondAcion;
         _secondAcion._startCallFunc = _layer.openLayer;
+        _secondAcion._overCallFunc = null;
         _firstAction.runAction();
         Camera.main.GetComponent<MSenceManager>()._globalPrompt.stopPrompt();
     }
