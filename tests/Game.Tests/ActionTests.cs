@@ -51,6 +51,13 @@ public class ActionTests : Scene {
 		Host.Run(1.2f);
 		Assert.Equal(new Vector3(4, 6, 0), t.position);
 		Assert.False(group.isAction());
+		// A step without a target is skipped, and the next step still reads its own parameters.
+		group._ak_transform = new[] { null, t };
+		group._ak_runTimeDelay = new[] { 0f, 0f };
+		group._ak_vec2Para = new[] { new Vector2(9, 9), new Vector2(1, 2) };
+		group.runAction();
+		Host.Run(1.2f);
+		Assert.Equal(new Vector3(1, 2, 0), t.position);
 	}
 
 	[Fact]
@@ -80,7 +87,6 @@ public class ActionTests : Scene {
 		RunToEnd(to, 1);
 		Assert.Equal(new Vector3(-2, 2, 0), t.position);
 		MMoveBy move = Act<MMoveBy>(t);
-		move.transform.position = t.position;
 		move._duringTime = 1;
 		move._targetDis = new Vector2(2, 2);
 		RunToEnd(move, 1);
@@ -127,6 +133,19 @@ public class ActionTests : Scene {
 		parabolaBy._targetDis = new Vector2(4, 0);
 		parabolaBy._midDis = new Vector2(2, 3);
 		Assert.True(ArcTop(parabolaBy) > 2.9f);
+		// A target at the peak's height: the jump rises all the way, with no fall.
+		MJumpToAction riseTo = Act<MJumpToAction>();
+		riseTo._targetPosition = riseTo._highPosition = new Vector2(4, 3);
+		MJumpByAction riseBy = Act<MJumpByAction>();
+		riseBy._targetDis = riseBy._highDis = new Vector2(4, 3);
+		foreach (MIntervalAction rise in new MIntervalAction[] { riseTo, riseBy }) {
+			rise._duringTime = 1;
+			rise.runAction();
+			Host.Run(0.5f);
+			Assert.InRange(rise.transform.position.y, 2, 3);
+			Host.Run(0.6f);
+			Assert.Equal(new Vector3(4, 3, 0), rise.transform.position);
+		}
 	}
 
 	[Fact]
