@@ -31,14 +31,9 @@ public class MRotateSimpleAction : MIntervalAction {
 	private float _originRotate;
 
 	protected override void doBeforeRun(){
-		_originRotate = _transform.localRotation.eulerAngles.z;
-		// eulerAngles.z reads in 0..360, so the origin is moved by a turn to within half a turn of
-		// the target: from -30 (read as 330) to 0 it turns by 30 the short way.
-		if (_originRotate - _targetRotate > 180) {
-			_originRotate -= 360;
-		} else if (_targetRotate - _originRotate > 180) {
-			_originRotate += 360;
-		}
+		// eulerAngles.z reads in 0..360, so it is taken back into -180..180: from -30 (read as 330)
+		// to 0 it turns by 30, while a target of 360 from 0 is still one full turn.
+		_originRotate = MathTool.MinRotateIn360(_transform.localRotation.eulerAngles.z);
 		_accSpeed = (_targetRotate-_originRotate)*4/_duringTime/_duringTime;
 	}
 
@@ -86,13 +81,8 @@ public class MRotateSpringAction : MIntervalAction {
 	private float _oldRotate;
 
 	protected override void doBeforeRun(){
-		_originRotate = _transform.localRotation.eulerAngles.z;
-		// As in the simple rotation, the origin is taken within half a turn of the spring angle.
-		if (_originRotate - _springRotate > 180) {
-			_originRotate -= 360;
-		} else if (_springRotate - _originRotate > 180) {
-			_originRotate += 360;
-		}
+		// As in the simple rotation, the origin is read in -180..180.
+		_originRotate = MathTool.MinRotateIn360(_transform.localRotation.eulerAngles.z);
 		_oldRotate = _originRotate;
 		// Time split between legs uses the fourth root of each angular distance, as in the spring
 		// move.

@@ -248,8 +248,7 @@ public class MTogetherLayer : MLayer
         _group._nextAction = _allFixedAction;
         // The finishing animation fades the crack, if there is one, and moves each piece to its
         // assembled position, then runs _allFixedAction. Parameters are read by MGroupAction in
-        // kind order. Without a crack the colour step is skipped and reads nothing, so the pieces
-        // read their durations from entry 0, and entry 1 is a duration too.
+        // kind order; without a crack the colour step only uses up its parameters.
         _group._ak_kind = new MGroupAction.ActionKind[_pieces.Length + 1];
         _group._ak_kind[0] = MGroupAction.ActionKind.AK_colorSimple;
 
@@ -261,7 +260,7 @@ public class MTogetherLayer : MLayer
 
         _group._ak_fPara = new float[_pieces.Length + 2];
         _group._ak_fPara[0] = 1;
-        _group._ak_fPara[1] = _brokenLine != null ? 0 : 1;
+        _group._ak_fPara[1] = 0;
 
         _group._ak_vec2Para = new Vector2[_pieces.Length];
         for (int i = 0; i < _pieces.Length; i++)
