@@ -325,13 +325,22 @@ public class LevelTestsA : Scene {
 		Assert.Null(Host.scene);
 	}
 
-	/// <summary>An ad shows as level 2 starts, and the scene is left before the ad is removed.</summary>
-	[Fact]
-	public void Level2LeftWhileItsAdShowsLetsGoOfItsHandlers() {
-		MSceneLevel2 m = Level<MSceneLevel2>(4, 5, 1);
+	/// <summary>An ad shows as level 0 or 2 starts, and the scene is left before the ad is removed.</summary>
+	[Theory, InlineData(0), InlineData(2)]
+	public void LevelLeftWhileItsAdShowsLetsGoOfItsHandlers(int level) {
+		MSenceManager m = level == 0 ? Level<MSceneLevel0>(7, 7, 25) : Level<MSceneLevel2>(4, 5, 1);
+		if (m is MSceneLevel0 m0) {
+			m0.conversations = Many(3, i => Make<MSimpleConversation>("talk"));
+			foreach (MSimpleConversation talk in m0.conversations) {
+				talk._overAction = Delay(0.1f);
+				talk._skipBtn = Make<Button>("skip");
+			}
+			m._drags[4] = Poss(4, Delay(0.1f), Delay(0.1f), Delay(0.1f));
+		}
 		m._boards[1]._firstOpenAction = Delay(0.1f);
 		Host.Frame(0.1f);
-		PluginManager.Instance.OnAdsShowHandler(AdType.rewarded);
+		PluginManager.Instance.OnAdsShowHandler(level == 0 ? AdType.AD_TYPE_DOUBLE_BANNER : AdType.rewarded);
+		Assert.False(Holds(PluginManager.Instance.OnAdsShowHandler, m));
 		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
 		m._finishNode.playLoadding("homePage");
 		Host.Frame(0.1f);

@@ -253,6 +253,7 @@ public class LevelTestsB : Scene {
 		m.enabled = true;
 		Host.Frame(0.1f);
 		PluginManager.Instance.OnAdsShowHandler(AdType.Rewarded);
+		Assert.False(Holds(PluginManager.Instance.OnAdsShowHandler, m));
 		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
 		m._finishNode.playLoadding("homePage");
 		Host.Frame(0.1f);
