@@ -325,7 +325,6 @@ public class LevelTestsA : Scene {
 		Assert.Null(Host.scene);
 	}
 
-	/// <summary>An ad shows as level 0 or 2 starts, and the scene is left before the ad is removed.</summary>
 	[Theory, InlineData(0), InlineData(2)]
 	public void LevelLeftWhileItsAdShowsLetsGoOfItsHandlers(int level) {
 		MSenceManager m = level == 0 ? Level<MSceneLevel0>(7, 7, 25) : Level<MSceneLevel2>(4, 5, 1);
@@ -338,14 +337,7 @@ public class LevelTestsA : Scene {
 			m._drags[4] = Poss(4, Delay(0.1f), Delay(0.1f), Delay(0.1f));
 		}
 		m._boards[1]._firstOpenAction = Delay(0.1f);
-		Host.Frame(0.1f);
-		PluginManager.Instance.OnAdsShowHandler(level == 0 ? AdType.AD_TYPE_DOUBLE_BANNER : AdType.rewarded);
-		Assert.False(Holds(PluginManager.Instance.OnAdsShowHandler, m));
-		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
-		m._finishNode.playLoadding("homePage");
-		Host.Frame(0.1f);
-		Assert.False(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
-		Assert.False(Holds(PluginManager.Instance.OnAdsFailedHandler, m));
+		LeaveWhileTheAdShows(m, level == 0 ? AdType.AD_TYPE_DOUBLE_BANNER : AdType.rewarded);
 	}
 
 	[Fact]

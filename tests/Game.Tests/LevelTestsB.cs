@@ -245,20 +245,12 @@ public class LevelTestsB : Scene {
 		return m;
 	}
 
-	/// <summary>An ad shows as the level starts, and the scene is left before the ad is removed.</summary>
 	[Theory, InlineData(4), InlineData(5)]
 	public void LevelLeftWhileItsAdShowsLetsGoOfItsHandlers(int level) {
 		MSenceManager m = level == 4 ? Level4() : Level<MSceneLevel5>(1, 1, 1, 3, 0);
 		Host.Frame(0);
 		m.enabled = true;
-		Host.Frame(0.1f);
-		PluginManager.Instance.OnAdsShowHandler(AdType.Rewarded);
-		Assert.False(Holds(PluginManager.Instance.OnAdsShowHandler, m));
-		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
-		m._finishNode.playLoadding("homePage");
-		Host.Frame(0.1f);
-		Assert.False(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
-		Assert.False(Holds(PluginManager.Instance.OnAdsFailedHandler, m));
+		LeaveWhileTheAdShows(m, AdType.Rewarded);
 	}
 
 	[Fact]

@@ -69,6 +69,19 @@ public abstract class Scene : IDisposable {
 		return handlers != null && handlers.GetInvocationList().Any(h => h.Target == target);
 	}
 
+	/// <summary>An ad shows as the scene starts, and the scene is left before the ad is removed:
+	/// its manager lets go of every ad handler.</summary>
+	protected static void LeaveWhileTheAdShows(MSenceManager m, AdType type) {
+		Host.Frame(0.1f);
+		PluginManager.Instance.OnAdsShowHandler(type);
+		Assert.False(Holds(PluginManager.Instance.OnAdsShowHandler, m));
+		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
+		m._finishNode.playLoadding("homePage");
+		Host.Frame(0.1f);
+		Assert.False(Holds(PluginManager.Instance.OnAdsRemoveHandler, m));
+		Assert.False(Holds(PluginManager.Instance.OnAdsFailedHandler, m));
+	}
+
 	/// <summary>No ad answers, so a level's first board opens after the 2 s fallback, which lets go
 	/// of the ad show handler; it is closed.</summary>
 	protected static void OpenFirstBoard(MSenceManager m) {

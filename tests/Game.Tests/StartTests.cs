@@ -102,13 +102,7 @@ public class StartTests : Scene {
 
 	[Fact]
 	public void F2_HomeLeftWhileItsAdShowsLetsGoOfItsHandlers() {
-		MSceneHomePage home = Home();
-		Host.Frame(1 / 60f);
-		PluginManager.Instance.OnAdsShowHandler(AdType.Full);
-		Assert.True(Holds(PluginManager.Instance.OnAdsRemoveHandler, home));
-		home._finishNode.playLoadding("homePage");
-		Host.Frame(1 / 60f);
-		Assert.False(Holds(PluginManager.Instance.OnAdsRemoveHandler, home));
+		LeaveWhileTheAdShows(Home(), AdType.Full);
 	}
 
 	[Fact]
